@@ -1,0 +1,27 @@
+using Dratavo.Media.Common.Commands;
+using Dratavo.Media.Alvenix.ViewModels;
+
+namespace Dratavo.Media.Alvenix.Commands
+{
+	/// <summary>
+	/// Holds the field view model, but Execute does nothing.
+	/// </summary>
+	public class ChangeFormationCommand : BaseCommand
+	{
+		private SquadBuilderFieldViewModel _vm;
+
+		public ChangeFormationCommand(SquadBuilderFieldViewModel vm)
+		{
+			_vm = vm;
+		}
+
+		public override bool CanExecute(object parameter)
+		{
+			return true;
+		}
+
+		public override void Execute(object parameter)
+		{
+		}
+	}
+}

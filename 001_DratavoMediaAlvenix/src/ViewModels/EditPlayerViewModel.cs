@@ -1,0 +1,98 @@
+using System.Collections.Generic;
+using System.Linq;
+using Dratavo.Media.Common.ViewModels;
+using Dratavo.Media.Alvenix.Models;
+
+namespace Dratavo.Media.Alvenix.ViewModels
+{
+    public class EditPlayerViewModel : BaseViewModel
+    {
+        #region Private Fields
+
+        public const string MODAL_KEY = "EditPlayerViewModel";
+
+        SquadBuilderViewModel _squadViewModel;
+        string _selectedPosition;
+        bool _isLoyal;
+
+        #endregion
+
+        #region Constructors
+
+        public EditPlayerViewModel(int squadBuilderViewModelId)
+        {
+            _squadViewModel = ViewModelManager.Fetch(squadBuilderViewModelId) as SquadBuilderViewModel;
+        }
+
+        #endregion
+
+        #region Public Properties
+
+        public List<string> Positions
+        {
+            get
+            {
+                return Squad.AllRelatedPositions[_squadViewModel.SelectedPlayer.Player.position].ToList();
+            }
+        }
+
+        public FieldPlayer SelectedPlayer
+        {
+            get
+            {
+                return _squadViewModel.SelectedPlayer;
+            }
+        }
+
+        #endregion
+
+        #region Public Methods
+
+        public void UpdatePosition(string position)
+        {
+            _selectedPosition = position;
+        }
+
+        public void SetLoyal(bool isLoyal)
+        {
+            _isLoyal = isLoyal;
+        }
+
+        public string MoveToOtherFormationButtonTitle
+        {
+            get
+            {
+                return this._squadViewModel.IsShowingField ? "MOVE TO BENCH" : "MOVE TO FIELD";
+            }
+        }
+
+        public void MoveToOtherFormation()
+        {
+            _squadViewModel.MoveToOtherFormation();
+            _squadViewModel.BenchButtonClicked();
+            MasterViewModel.Instance.View.NavigateBack();
+        }
+
+        public void RemovePlayer()
+        {
+            _squadViewModel.RemovePlayer();
+            MasterViewModel.Instance.View.NavigateBack();
+        }
+
+        public void SaveButtonClicked()
+        {
+            _squadViewModel.SelectedPlayer.IsLoyal = _isLoyal;
+            _squadViewModel.SelectedPlayer.Position =  _selectedPosition;
+            _squadViewModel.SquadViewModel.Squad.CalculateChemistry();
+            _squadViewModel.Redraw();
+            MasterViewModel.Instance.View.NavigateBack();
+        }
+
+        public void CancelButtonClicked()
+        {
+            MasterViewModel.Instance.View.NavigateBack();
+        }
+
+        #endregion
+    }
+}

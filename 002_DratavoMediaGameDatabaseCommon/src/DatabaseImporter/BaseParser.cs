@@ -1,0 +1,9 @@
+namespace Dratavo.Media.GameDatabase.Common.DatabaseImporter
+{
+	public abstract class BaseParser
+	{
+		public BaseParser()
+		{
+		}
+	}
+}
