@@ -144,6 +144,10 @@ namespace Dratavo.Media.GameDatabase.Common.Filters
 				{
 					join = "INNER ";
 				}
+				else if (key.Join == ForeignKey.JoinType.Outer)
+				{
+					join = "LEFT OUTER ";
+				}
 
 				joinClauses.Add(string.Format("{3}JOIN {1} ON {0} = {1}.{2}", key.LocalColumn, key.ForeignTable, key.ForeignColumn, join));
 			}
@@ -225,6 +229,7 @@ namespace Dratavo.Media.GameDatabase.Common.Filters
 			{
 				Left,
 				Inner,
+				Outer,
 			}
 
 			public ForeignKey(string localColumn, string foreignTable, string foreignColumn, JoinType join = JoinType.Left)
