@@ -196,7 +196,7 @@ namespace Dratavo.Media.Alvenix
 				var values = squad.GetServerSaveParameters();
 
 				var url = squad.OriginalSquad != null ? string.Format("https://www.squadhub.example/squad-builder/edit/{0}/", squad.OriginalSquad.Id) : "https://www.squadhub.example/ut/api/squads/";
-				var response = WebRequestHelper.PostAsync("https://www.squadhub.example/ut/api/squads/", values, _cookies).Result;
+				var response = WebRequestHelper.PostAsync(url, values, _cookies).Result;
 
 				Logger.Info(string.Format("Squad response: {0}", response));
 

@@ -71,7 +71,7 @@ namespace Dratavo.Media.Alvenix
 				// Substitute and reserve slots keep the player's current position. Other slots
 				// pick the best fit for the slot.
 				var newPosition = fieldSlot.Position == "SUB" || fieldSlot.Position == "RES" ?
-					fieldPlayer.Position :
+					player.position :
 					GetOptimalPosition(fieldSlot, player);
 
 				fieldPlayer.Position = newPosition;

@@ -8,9 +8,9 @@ namespace Dratavo.Media.Alvenix.Commands
 	/// </summary>
 	public class ChangeFormationCommand : BaseCommand
 	{
-		private SquadBuilderFieldViewModel _vm;
+		private SquadBuilderViewModel _vm;
 
-		public ChangeFormationCommand(SquadBuilderFieldViewModel vm)
+		public ChangeFormationCommand(SquadBuilderViewModel vm)
 		{
 			_vm = vm;
 		}

@@ -8,9 +8,9 @@ namespace Dratavo.Media.Alvenix.Commands
 	/// </summary>
 	public class ChangeSquadViewCommand : BaseCommand
 	{
-		private readonly SquadBuilderFieldViewModel _vm;
+		private readonly SquadBuilderViewModel _vm;
 
-		public ChangeSquadViewCommand(SquadBuilderFieldViewModel vm)
+		public ChangeSquadViewCommand(SquadBuilderViewModel vm)
 		{
 			_vm = vm;
 		}

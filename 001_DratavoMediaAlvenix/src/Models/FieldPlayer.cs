@@ -6,5 +6,10 @@ namespace Dratavo.Media.Alvenix.Models
         public bool IsLoyal;
         public int Chemistry;
         public string Position;
+
+        public FieldPlayer Copy()
+        {
+            return (FieldPlayer)MemberwiseClone();
+        }
     }
 }

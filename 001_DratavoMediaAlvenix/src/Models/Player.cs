@@ -361,7 +361,7 @@ namespace Dratavo.Media.Alvenix.Models
         /// <summary>
         /// The database stores these flags as text, so the bool view goes through CheckIfTrue.
         /// </summary>
-        public string not_in_packs { private get; set; }
+        public string not_in_packs { get; set; }
         public int height { get; set; }
 
         [Column("birthdate")]
@@ -390,7 +390,7 @@ namespace Dratavo.Media.Alvenix.Models
         [JsonIgnore]
         public bool Rare => this.CheckIfTrue(this.rare);
 
-        public string rare { private get; set; }
+        public string rare { get; set; }
 
         [JsonIgnore]
         public bool AltImage => this.CheckIfTrue(this.alt_image);

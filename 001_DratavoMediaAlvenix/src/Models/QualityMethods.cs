@@ -7,7 +7,7 @@ namespace Dratavo.Media.Alvenix.Models
         /// AlvenixFilters.LevelOptions. 75 and up is Gold, 65 to 74 is Silver, and anything lower,
         /// including negatives, is Bronze.
         /// </summary>
-        public static Quality GetQuality(int value)
+        public static Quality GetQuality(this int value)
         {
             if (value >= 75)
             {
@@ -26,7 +26,7 @@ namespace Dratavo.Media.Alvenix.Models
         /// <summary>
         /// Any value other than Gold or Silver maps to "bronze".
         /// </summary>
-        public static string GetQualityString(Quality quality)
+        public static string GetQualityString(this Quality quality)
         {
             if (quality == Quality.Gold)
             {

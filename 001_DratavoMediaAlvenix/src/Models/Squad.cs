@@ -1,9 +1,6 @@
 using Dratavo.Media.Common;
 using Dratavo.Media.Common.Helpers;
-using Dratavo.Media.Alvenix.Models.Serializations;
 using Dratavo.Media.GameDatabase.Common;
-using Dratavo.Media.GameDatabase.Common.Models.Fields;
-using Dratavo.Media.GameDatabase.Common.Models.Serializers;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -301,9 +298,9 @@ namespace Dratavo.Media.Alvenix.Models
         {
             this.Created = squad.Created;
             this.Section = squad.Section;
-            Array.Copy(squad.Field, Field, FIELD_SIZE);
-            Array.Copy(squad.Bench, Bench, BENCH_SIZE);
-            Array.Copy(squad.Reserve, Reserve, RESERVE_SIZE);
+            Array.Copy(squad.Field.Select(fp => fp.Copy()).ToArray(), Field, FIELD_SIZE);
+            Array.Copy(squad.Bench.Select(fp => fp.Copy()).ToArray(), Bench, BENCH_SIZE);
+            Array.Copy(squad.Reserve.Select(fp => fp.Copy()).ToArray(), Reserve, RESERVE_SIZE);
             // The source is kept so that Equals can detect edits made after this copy.
             this.OriginalSquad = squad;
             this.CommentSum = squad.CommentSum;
@@ -587,10 +584,10 @@ namespace Dratavo.Media.Alvenix.Models
         /// <summary>
         /// Saves the squad to the Alvenix Server.
         /// </summary>
-        public void Save()
+        public Task Save()
         {
             // Background this operation
-            Task.Run(() =>
+            return Task.Run(() =>
             {
                 // Save the squad to the Alvenix Server
                 try

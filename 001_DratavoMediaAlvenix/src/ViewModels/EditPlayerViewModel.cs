@@ -62,7 +62,7 @@ namespace Dratavo.Media.Alvenix.ViewModels
         {
             get
             {
-                return this._squadViewModel.IsShowingField ? "MOVE TO BENCH" : "MOVE TO FIELD";
+                return this._squadViewModel.IsShowingFormation ? "MOVE TO BENCH" : "MOVE TO FIELD";
             }
         }
 

@@ -2,8 +2,6 @@ using System;
 
 using Dratavo.Media.Common.ViewModels;
 using Dratavo.Media.Alvenix.Models;
-using Dratavo.Media.Disk;
-using Dratavo.Media.GameDatabase.Constant;
 using Dratavo.Media.Alvenix.Commands;
 using Dratavo.Media.Common;
 

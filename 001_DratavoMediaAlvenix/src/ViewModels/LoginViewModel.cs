@@ -96,6 +96,8 @@ namespace Dratavo.Media.Alvenix.ViewModels
             Task.Run(() =>
             {
                 var result = Authentication.Login(username, password);
+                if (result == Authentication.AuthenticationResult.Success)
+                    SquadManager.UpdateUserSquads();
 
                 MasterViewModel.Instance.InvokeOnMainThread(() =>
                 {

@@ -67,6 +67,8 @@ namespace Dratavo.Media.Alvenix.ViewModels
 
 		private void DoneLoading()
 		{
+			if (Authentication.IsLoggedIn)
+				SquadManager.UpdateUserSquads();
 			// Copied to a local first so that an unsubscribe between the null check and the call
 			// cannot cause a null call.
 			var callback = FinishedLoading;
