@@ -105,7 +105,7 @@ namespace Dratavo.Media.Alvenix.Android
 					break;
 
 				case "LOGIN_VIEW":
-					fragment = new LoginFragment();
+					fragment = LoginFragment.NewInstance((bool)parameter);
 					break;
 
 				case "PLAYER_DETAILS_VIEW":
@@ -129,7 +129,7 @@ namespace Dratavo.Media.Alvenix.Android
 					fragment = EditPlayerModalFragment.NewInstance((int)parameter);
 					break;
 				case "FiltersViewModelKey":
-					fragment = FilterFragment.NewInstance((TargetView)parameter);
+					fragment = FilterFragment.NewInstance((int)parameter);
 					break;
 				case "SquadBuilderView":
 					fragment = SquadBuilderFragment.NewInstance((int)parameter);

@@ -1,10 +1,7 @@
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
-using Dratavo.Media.Common.Images;
-using Dratavo.Media.Common.Styles;
 using Dratavo.Media.Alvenix.ViewModels;
-using Dratavo.Media.Alvenix.Common.Extensions;
 using Dratavo.Media.Alvenix.Common;
 using Dratavo.Media.Common.Android.Extensions;
 using Android.Graphics.Drawables;
@@ -339,7 +336,7 @@ namespace Dratavo.Media.Alvenix.Android.Adapters
 					{
 						// 0 is passed as the comment id because a top-level post has no parent
 						// comment.
-						_postItem.ViewModel.RequestPostComment(CommentOverlayMode.PostComment, 0);
+						_postItem.ViewModel.RequestPostComment(CommentOverlayMode.Post, 0);
 					}
 				};
 			}

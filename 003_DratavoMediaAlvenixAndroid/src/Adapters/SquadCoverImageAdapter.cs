@@ -4,7 +4,6 @@ namespace Dratavo.Media.Alvenix.Android.Adapters
     using System.Collections.Generic;
     using System.Linq;
     using Dratavo.Media.Common.Android.Extensions;
-    using Dratavo.Media.Alvenix.Common.Models;
     using Dratavo.Media.Alvenix.Models;
     using global::Android.Graphics;
     using global::Android.Support.V7.Widget;

@@ -1,9 +1,6 @@
 namespace Dratavo.Media.Alvenix.Android.Views
 {
     using System;
-    using Common.Android.ViewHolders;
-    using Dratavo.Media.Alvenix.Common.Models;
-    using Dratavo.Media.Alvenix.Common.ViewModels.Android;
     using Dratavo.Media.Alvenix.ViewModels;
     using Dratavo.Media.GameDatabase.Android;
     using global::Android.OS;

@@ -2,7 +2,6 @@ using Android.Support.V7.Widget;
 using Dratavo.Media.Common.ViewModels;
 using Dratavo.Media.Alvenix.ViewModels;
 using Dratavo.Media.GameDatabase.Android;
-using Dratavo.Media.GameDatabase.Objects;
 using Android.Support.V4.View;
 using Dratavo.Media.Alvenix.Android.Adapters;
 using Dratavo.Media.Common.Android.Adapters;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Android.App;
 using Android.Graphics;
 using Android.OS;
-using Android.Runtime;
 using Android.Text;
 using Android.Text.Style;
 using Android.Views;

@@ -13,9 +13,6 @@ using Dratavo.Media.Alvenix.ViewModels;
 using Android.Util;
 using Dratavo.Media.Alvenix.Models;
 using Android.Support.Design.Widget;
-using Android.Views.Animations;
-using Android.Animation;
-using Android.Media;
 using Android.Content;
 
 namespace Dratavo.Media.Alvenix.Android.Views
@@ -184,7 +181,7 @@ namespace Dratavo.Media.Alvenix.Android.Views
 
             // The null check on _deleteMenuItem keeps a second Delete item from being added when
             // the menu is created again.
-            if (_vm.SquadViewModel != null && _vm.IsReadOnly == false && _deleteMenuItem == null)
+            if (_vm.SquadViewModel != null && _vm.IsReadOnlyMode == false && _deleteMenuItem == null)
             {
                 _deleteMenuItem = menu.Add("Delete").SetIcon(Resource.Drawable.Trash).SetShowAsActionFlags(ShowAsAction.Always);
                 _deleteMenuItem.Icon.SetColorFilter(AlvenixColors.PRIMARY_COLOR.ToAndroid(), PorterDuff.Mode.SrcIn);
@@ -246,7 +243,7 @@ namespace Dratavo.Media.Alvenix.Android.Views
 
             _fieldView.Squad = _vm.SquadViewModel.Squad;
 
-            if (_vm.IsReadOnly)
+            if (_vm.IsReadOnlyMode)
             {
                 _formationButton.Visibility = ViewStates.Visible;
                 _formationButton.Enabled = false;
@@ -269,7 +266,7 @@ namespace Dratavo.Media.Alvenix.Android.Views
             // "----" is shown while no formation has been chosen.
             _formationButton.Text = _vm.SquadViewModel.Formation != null ? _vm.SquadViewModel.Formation.Name : "----";
 
-            _fieldView.DrawLines = _vm.IsShowingField;
+            _fieldView.DrawLines = _vm.IsShowingFormation;
             _fieldView.Invalidate();
 
             _commentButton.Visibility = _vm.IsCommentButtonVisible ? ViewStates.Visible : ViewStates.Invisible;
@@ -308,7 +305,7 @@ namespace Dratavo.Media.Alvenix.Android.Views
         {
             // In read-only mode Down and Up still go through, so cards can be tapped; only Move is
             // refused, so no drag begins.
-            if (_vm.IsReadOnly && e.Action == MotionEventActions.Move)
+            if (_vm.IsReadOnlyMode && e.Action == MotionEventActions.Move)
             {
                 return false;
             }
@@ -365,7 +362,7 @@ namespace Dratavo.Media.Alvenix.Android.Views
         /* View.IOnDragListener */
         public bool OnDrag(View v, DragEvent e)
         {
-            if (_vm.IsReadOnly)
+            if (_vm.IsReadOnlyMode)
             {
                 return false;
             }
@@ -423,7 +420,7 @@ namespace Dratavo.Media.Alvenix.Android.Views
             // must always be set before the view can receive input.
             cardViewHolder.ItemView.Tag = position;
 
-            var slot = _vm.DisplayedFormation.FieldSlots[position];
+            var slot = _vm.Formation.FieldSlots[position];
             var displayedPlayer = _vm.DisplayedPlayers[position];
             // The slot rating decides the colour of the position label under the card.
             int chemistry = Squad.GetSlotRating(slot, displayedPlayer);
@@ -473,8 +470,8 @@ namespace Dratavo.Media.Alvenix.Android.Views
                     // The slot offsets are fractions of the field size. Example: Left 0, Width
                     // 1000, OffsetX 0.5 and CardWidth 100 give x = 450, so the card is centred on
                     // the slot.
-                    cardViewHolder.ItemView.SetX(_fieldView.Left + _fieldView.Width * _vm.DisplayedFormation.FieldSlots[i].OffsetX - (_fieldView.CardWidth / 2));
-                    cardViewHolder.ItemView.SetY(_fieldView.Top + _fieldView.Height * _vm.DisplayedFormation.FieldSlots[i].OffsetY - (_fieldView.CardHeight / 2));
+                    cardViewHolder.ItemView.SetX(_fieldView.Left + _fieldView.Width * _vm.Formation.FieldSlots[i].OffsetX - (_fieldView.CardWidth / 2));
+                    cardViewHolder.ItemView.SetY(_fieldView.Top + _fieldView.Height * _vm.Formation.FieldSlots[i].OffsetY - (_fieldView.CardHeight / 2));
                 }
                 else
                 {

@@ -2,8 +2,6 @@ namespace Dratavo.Media.Alvenix.Android.Views {
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using Dratavo.Media.Alvenix.Android.ViewHolders;
-    using Dratavo.Media.Alvenix.Common.Models;
     using Dratavo.Media.Alvenix.Models;
     using global::Android.Content;
     using global::Android.Graphics;

@@ -8,8 +8,7 @@ using Dratavo.Media.Common;
 using Dratavo.Media.Common.Android;
 using Dratavo.Media.Common.Android.Adapters;
 using Dratavo.Media.Common.Android.Extensions;
-using Dratavo.Media.Common.Android.Services;
-using Dratavo.Media.Alvenix.Models.SquadResponse;
+using static Dratavo.Media.Alvenix.Models.SquadResponse;
 using Dratavo.Media.Alvenix.ViewModels;
 using Dratavo.Media.GameDatabase.Android;
 using Dratavo.Media.GameDatabase.Android.ListingDetail;
@@ -19,8 +18,6 @@ using Android.Content;
 using Android.Support.V4.Content;
 using Android.Graphics;
 using Android.Support.V4.App;
-using Android.Views.Animations;
-using Android.Animation;
 using Android.Support.Design.Widget;
 
 namespace Dratavo.Media.Alvenix.Android.Views
@@ -72,7 +69,7 @@ namespace Dratavo.Media.Alvenix.Android.Views
 
 			var args = new Bundle();
 
-			args.PutInt(MODE_KEY, (int)SquadsListViewModel.SquadDisplayMode.ListParams);
+			args.PutInt(MODE_KEY, (int)SquadsListViewModel.SquadDisplayMode.General);
 			args.PutString(ORDER_KEY, order);
 			args.PutString(TITLE_KEY, title);
 
@@ -98,7 +95,7 @@ namespace Dratavo.Media.Alvenix.Android.Views
 
 			var args = new Bundle();
 
-			args.PutInt(MODE_KEY, (int)SquadsListViewModel.SquadDisplayMode.CommunityUser);
+			args.PutInt(MODE_KEY, (int)SquadsListViewModel.SquadDisplayMode.User);
 			args.PutInt(USER_ID_KEY, userId);
 
 			fragment.Arguments = args;
@@ -107,7 +104,7 @@ namespace Dratavo.Media.Alvenix.Android.Views
 		}
 
 		/// <summary>
-		/// Builds a fragment for any other display mode, such as the Personal and Device pages in
+		/// Builds a fragment for any other display mode, such as the MySquads and LocalSquads pages in
 		/// the pager.
 		/// </summary>
 		public static SquadsListFragment NewInstance(string title, SquadsListViewModel.SquadDisplayMode mode)
@@ -134,7 +131,7 @@ namespace Dratavo.Media.Alvenix.Android.Views
 			// rather than from saved state.
 			var mode = (SquadsListViewModel.SquadDisplayMode)Arguments.GetInt(MODE_KEY);
 
-			if (mode == SquadsListViewModel.SquadDisplayMode.ListParams)
+			if (mode == SquadsListViewModel.SquadDisplayMode.General)
 			{
 				var order = Arguments.GetString(ORDER_KEY);
 				// When NewInstance got null parameters, PARAMS_KEY is absent and GetString returns
@@ -142,7 +139,7 @@ namespace Dratavo.Media.Alvenix.Android.Views
 				var parameters = JsonConvert.DeserializeObject<Dictionary<string, string>>(Arguments.GetString(PARAMS_KEY));
 				_viewModel = new SquadsListViewModel(order, parameters);
 			}
-			else if (mode == SquadsListViewModel.SquadDisplayMode.CommunityUser)
+			else if (mode == SquadsListViewModel.SquadDisplayMode.User)
 			{
 				var userId = Arguments.GetInt(USER_ID_KEY);
 				_viewModel = new SquadsListViewModel(userId);
@@ -171,9 +168,9 @@ namespace Dratavo.Media.Alvenix.Android.Views
 			recyclerView.SetLayoutManager(layoutManager);
 			recyclerView.AddItemDecoration(dividerItemDecoration);
 
-			// The user title and its separator are shown only in CommunityUser mode;
+			// The user title and its separator are shown only in User mode;
 			// _userTitleView stays null otherwise, which the UserHeader handler checks for.
-			if (_viewModel.Mode == SquadsListViewModel.SquadDisplayMode.CommunityUser)
+			if (_viewModel.Mode == SquadsListViewModel.SquadDisplayMode.User)
 			{
 				_userTitleView = view.FindViewById<TextView>(Resource.Id.user_title_text_view);
 				_userTitleView.Visibility = ViewStates.Visible;
@@ -247,7 +244,7 @@ namespace Dratavo.Media.Alvenix.Android.Views
 		#region public
 
 		/// <summary>
-		/// Null when Arguments is unset; the CommunityUser factory never stores a title.
+		/// Null when Arguments is unset; the User factory never stores a title.
 		/// </summary>
 		public string Title { get { return Arguments?.GetString(TITLE_KEY); } }
 		/// <summary>
@@ -260,7 +257,7 @@ namespace Dratavo.Media.Alvenix.Android.Views
 		#region inner classes
 
 		/// <summary>
-		/// Every row in one adapter uses the same layout: ListParams shows the community row, every
+		/// Every row in one adapter uses the same layout: General shows the community row, every
 		/// other mode shows the user row.
 		/// </summary>
 		class SquadsListAdapter : BaseAdAdapter<SquadData>
@@ -282,7 +279,7 @@ namespace Dratavo.Media.Alvenix.Android.Views
 			/// </summary>
 			public override int GetDataItemViewType(int position)
 			{
-				return _mode == SquadsListViewModel.SquadDisplayMode.ListParams ? SQUADS_LIST_VIEW_TYPE : USER_SQUADS_LIST_VIEW_TYPE;
+				return _mode == SquadsListViewModel.SquadDisplayMode.General ? SQUADS_LIST_VIEW_TYPE : USER_SQUADS_LIST_VIEW_TYPE;
 			}
 
 			public override void OnBindDataViewHolder(RecyclerView.ViewHolder viewHolder, int position)
@@ -301,8 +298,8 @@ namespace Dratavo.Media.Alvenix.Android.Views
 					if (userSquadsListViewHolder != null)
 					{
 						// Squads stored on the device have no votes, so the vote count and icon
-						// are hidden in Device mode.
-						var showVotes = _mode != SquadsListViewModel.SquadDisplayMode.Device;
+						// are hidden in LocalSquads mode.
+						var showVotes = _mode != SquadsListViewModel.SquadDisplayMode.LocalSquads;
 						userSquadsListViewHolder.Bind(item, showVotes);
 					}
 				}

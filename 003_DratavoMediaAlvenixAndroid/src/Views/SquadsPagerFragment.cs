@@ -3,7 +3,6 @@ using Android.Support.V4.App;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
-using Android.Animation;
 using Android.Graphics;
 using Android.Content;
 using Android.OS;

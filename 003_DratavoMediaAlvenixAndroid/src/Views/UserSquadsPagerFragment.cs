@@ -3,7 +3,6 @@ using Android.OS;
 using Android.Support.V4.App;
 using Android.Views;
 using Android.Widget;
-using Dratavo.Media.Common.Extensions;
 using Dratavo.Media.Alvenix.ViewModels;
 using Dratavo.Media.GameDatabase.Android;
 using Dratavo.Media.GameDatabase.Android.ListingDetail;
@@ -55,8 +54,8 @@ namespace Dratavo.Media.Alvenix.Android.Views
 			var pages = new List<Fragment>();
 
 			// Pages must stay in the same order as MySquadsListPages.
-			pages.Add(SquadsListFragment.NewInstance("Alvenix", SquadsListViewModel.SquadDisplayMode.Personal));
-			pages.Add(SquadsListFragment.NewInstance("Device", SquadsListViewModel.SquadDisplayMode.Device));
+			pages.Add(SquadsListFragment.NewInstance("Alvenix", SquadsListViewModel.SquadDisplayMode.MySquads));
+			pages.Add(SquadsListFragment.NewInstance("Device", SquadsListViewModel.SquadDisplayMode.LocalSquads));
 
 			return pages;
 		}
