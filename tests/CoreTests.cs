@@ -170,7 +170,7 @@ namespace Alvenix.Tests
 		public void QueryFiltersAndFetchListing()
 		{
 			var name = (FuzzyRestraint)AlvenixFilters.NameField.Restraint;
-			var level = AlvenixFilters.Groups.SelectMany(g => g.Fields).Single(f => f.Label == "Level:");
+			var level = AlvenixFilters.Groups.Last().Fields.Single(f => f.Label == "Level:");
 			try
 			{
 				var all = ListingLoader.Query(AlvenixFilters.Filter);
