@@ -20,8 +20,20 @@ namespace AndroidDevice
 	{
 		private readonly List<string> _browserUrls = new List<string>();
 
+		/// <summary>
+		/// Pool threads that the host (a test runner, say) keeps busy before the app starts.
+		/// </summary>
+		private readonly int _hostBusyWorkers = BusyWorkers();
+
 		private Phone()
 		{
+		}
+
+		private static int BusyWorkers()
+		{
+			ThreadPool.GetAvailableThreads(out var available, out _);
+			ThreadPool.GetMaxThreads(out var max, out _);
+			return max - available - (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0);
 		}
 
 		/// <summary>
@@ -195,17 +207,14 @@ namespace AndroidDevice
 		public void WaitQuiet()
 		{
 			var watch = Stopwatch.StartNew();
-			long lastCompleted = -1;
 			var quietSince = watch.ElapsedMilliseconds;
 			while (watch.ElapsedMilliseconds < 5000)
 			{
 				var idle = Looper.MainLooper.WaitIdle(100);
-				var completed = ThreadPool.CompletedWorkItemCount;
-				if (!idle || ThreadPool.PendingWorkItemCount > 0 || completed != lastCompleted)
+				if (!idle || ThreadPool.PendingWorkItemCount > 0 || BusyWorkers() > _hostBusyWorkers)
 					quietSince = watch.ElapsedMilliseconds;
 				else if (watch.ElapsedMilliseconds - quietSince >= 700)
 					return;
-				lastCompleted = completed;
 				Thread.Sleep(50);
 			}
 		}
@@ -255,6 +264,8 @@ namespace AndroidDevice
 			}
 			if (view is ImageView imageView && imageView.ImageSource != null)
 				line.Append(" image=").Append(imageView.ImageSource);
+			if (view is Spinner spinner && spinner.SelectedItem != null)
+				line.Append(" \"").Append(spinner.SelectedItem).Append('"');
 			if (view is CompoundButton button)
 				line.Append(button.Checked ? " [x]" : " [ ]");
 			if (view is ProgressBar progressBar)

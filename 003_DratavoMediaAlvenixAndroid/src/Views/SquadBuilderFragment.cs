@@ -179,9 +179,9 @@ namespace Dratavo.Media.Alvenix.Android.Views
         {
             base.OnCreateOptionsMenu(menu, inflater);
 
-            // The null check on _deleteMenuItem keeps a second Delete item from being added when
-            // the menu is created again.
-            if (_vm.SquadViewModel != null && _vm.IsReadOnlyMode == false && _deleteMenuItem == null)
+            // The check keeps a second Delete item out of the same menu; a rebuilt menu (after a
+            // modal) gets its own.
+            if (_vm.SquadViewModel != null && _vm.IsReadOnlyMode == false && (_deleteMenuItem == null || menu.FindItem(_deleteMenuItem.ItemId) != _deleteMenuItem))
             {
                 _deleteMenuItem = menu.Add("Delete").SetIcon(Resource.Drawable.Trash).SetShowAsActionFlags(ShowAsAction.Always);
                 _deleteMenuItem.Icon.SetColorFilter(AlvenixColors.PRIMARY_COLOR.ToAndroid(), PorterDuff.Mode.SrcIn);
