@@ -116,6 +116,7 @@ namespace Dratavo.Media.Alvenix.Android.Views
             _viewModel.PropertyChanged += OnViewModelPropertyChanged;
             _viewModel.UpVoted += OnUpVoted;
             _viewModel.DownVoted += OnDownVoted;
+            LoadVoteButtons();
         }
 
         public override void OnPause()
@@ -227,6 +228,8 @@ namespace Dratavo.Media.Alvenix.Android.Views
             // buttons enabled.
             if (playerVote != null)
             {
+                _upVoteButton.Enabled = _downVoteButton.Enabled = true;
+                _upVoteButton.Alpha = _downVoteButton.Alpha = 1f;
                 if (playerVote.PlayerVote.HasValue)
                 {
                     // Replays the stored vote without user input (second argument false). The
