@@ -174,8 +174,7 @@ namespace AndroidDevice
 					yield return menu.GetItem(i);
 		}
 
-		private static NavigationView Navigation => Shown(Device.Current.ContentView).OfType<NavigationView>().FirstOrDefault()
-			?? AllViews(Device.Current.ContentView).OfType<NavigationView>().FirstOrDefault();
+		private static NavigationView Navigation => AllViews(Device.Current.ContentView).OfType<NavigationView>().FirstOrDefault();
 
 		private static IEnumerable<View> AllViews(View view)
 		{

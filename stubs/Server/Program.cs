@@ -55,6 +55,7 @@ namespace StubServer
 	class Service
 	{
 		const int CommentType = 10;
+		const int SquadType = 578;
 		static readonly JsonSerializerOptions Json = new JsonSerializerOptions { IncludeFields = true, PropertyNameCaseInsensitive = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
 		readonly Seed _state;
@@ -121,8 +122,8 @@ namespace StubServer
 				var u = _state.users.Find(x => x.id == N(1));
 				if (u == null)
 					return (404, new { detail = "Not found." });
-				var karma = _state.comments.Where(c => c.user == u.id).Sum(c => VoteSum(CommentType, c.id)) + _state.squads.Where(s => s.user == u.id).Sum(s => VoteSum(578, s.id));
-				var profile = new { u.avatar, karma, u.level, u.level_class, user_url = UserUrl(u), u.username };
+				var karma = _state.comments.Where(c => c.user == u.id).Sum(c => VoteSum(CommentType, c.id)) + _state.squads.Where(s => s.user == u.id).Sum(s => VoteSum(SquadType, s.id));
+				var profile = new { u.avatar, karma, u.level, u.level_class, user_url = UserUrl(u.username), u.username };
 				return (200, new Raw { Json = "{\"signature\": {\"" + u.id + "\": " + JsonSerializer.Serialize(profile, Json) + "}}" });
 			}
 
@@ -180,14 +181,14 @@ namespace StubServer
 			{
 				var order = Query("order");
 				var weekAgo = DateTime.Now.AddDays(-7);
-				var squads = order == "top_week" ? _state.squads.Where(s => s.created > weekAgo).OrderByDescending(s => VoteSum(578, s.id))
+				var squads = order == "top_week" ? _state.squads.Where(s => s.created > weekAgo).OrderByDescending(s => VoteSum(SquadType, s.id))
 					: order == "hot" ? _state.squads.OrderByDescending(Hotness)
-					: _state.squads.OrderByDescending(s => VoteSum(578, s.id));
+					: _state.squads.OrderByDescending(s => VoteSum(SquadType, s.id));
 				return (200, Page(squads.ThenByDescending(s => s.created).ToList(), int.TryParse(Query("page"), out var page) ? page : 1));
 			}
 
 			if (On("GET", "/api/squads/user/(\\d+)/"))
-				return (200, Page(_state.squads.Where(s => s.user == N(1)).OrderByDescending(s => VoteSum(578, s.id)).ThenByDescending(s => s.created).ToList(), 1));
+				return (200, Page(_state.squads.Where(s => s.user == N(1)).OrderByDescending(s => VoteSum(SquadType, s.id)).ThenByDescending(s => s.created).ToList(), 1));
 
 			if (On("GET", "/api/squads/get/17/(\\d+)/"))
 			{
@@ -248,11 +249,11 @@ namespace StubServer
 		}
 
 		string Username(int id) => _state.users.Find(u => u.id == id)?.username;
-		static string UserUrl(User u) => "/users/" + u.username + "/";
+		static string UserUrl(string username) => "/users/" + username + "/";
 		static string Stamp(DateTime t) => t.ToString("yyyy-MM-dd'T'HH:mm:ss");
 		int VoteSum(int type, int id) => _state.votes.Where(v => v.type == type && v.obj == id).Sum(v => v.up ? 1 : -1);
-		int CommentSum(int squadId) => _state.comments.Count(c => c.type == 578 && c.obj == squadId);
-		double Hotness(Squad s) => (VoteSum(578, s.id) + CommentSum(s.id) + 1) / Math.Pow((DateTime.Now - s.created).TotalHours + 2, 1.5);
+		int CommentSum(int squadId) => _state.comments.Count(c => c.type == SquadType && c.obj == squadId);
+		double Hotness(Squad s) => (VoteSum(SquadType, s.id) + CommentSum(s.id) + 1) / Math.Pow((DateTime.Now - s.created).TotalHours + 2, 1.5);
 		IEnumerable<Comment> Replies(int? parent) => _state.comments.Where(c => c.parent == parent).OrderByDescending(c => c.created);
 
 		int Depth(Comment c) => c.parent == null ? 0 : 1 + Depth(_state.comments.Find(p => p.id == c.parent));
@@ -285,7 +286,7 @@ namespace StubServer
 				starred = c.starred ? "true" : "false",
 				c.sticky,
 				url = "/comments/" + c.id + "/",
-				user_url = UserUrl(author),
+				user_url = UserUrl(author.username),
 				author.username,
 				vote_sum = VoteSum(CommentType, c.id),
 				c.user
@@ -307,8 +308,8 @@ namespace StubServer
 					{
 						["_id"] = s.id, ["_score"] = Hotness(s).ToString("0.0000"), ["name"] = s.name, ["slug"] = Regex.Replace(s.name.ToLowerInvariant(), "[^a-z0-9]+", "-").Trim('-'),
 						["formation"] = s.formation, ["section"] = s.section, ["tags"] = new string[0], ["chemistry"] = s.chemistry, ["cover_image"] = s.cover_image,
-						["user_id"] = s.user.ToString(), ["user"] = Username(s.user), ["user_url"] = "/users/" + Username(s.user) + "/", ["created"] = Stamp(s.created),
-						["url"] = "/squads/17/" + s.id + "/", ["vote_sum"] = VoteSum(578, s.id), ["comment_sum"] = CommentSum(s.id), ["is_full"] = s.field.All(f => f != null)
+						["user_id"] = s.user.ToString(), ["user"] = Username(s.user), ["user_url"] = UserUrl(Username(s.user)), ["created"] = Stamp(s.created),
+						["url"] = "/squads/17/" + s.id + "/", ["vote_sum"] = VoteSum(SquadType, s.id), ["comment_sum"] = CommentSum(s.id), ["is_full"] = s.field.All(f => f != null)
 					};
 					for (int i = 0; i < 11; i++)
 						data["field_" + (i + 1) + "_player"] = s.field[i]?.player;

@@ -94,6 +94,15 @@ namespace Dratavo.Media.GameDatabase.Android.Filters
 			_viewModel.ApplyButtonClicked();
 		}
 
+		/// <summary>
+		/// Shows the field's value now and again after a reset.
+		/// </summary>
+		private void Bind(Action bind)
+		{
+			_binders.Add(bind);
+			bind();
+		}
+
 		private View CreateFieldView(LayoutInflater inflater, ViewGroup parent, Field field)
 		{
 			if (field.Options != null)
@@ -110,8 +119,7 @@ namespace Dratavo.Media.GameDatabase.Android.Filters
 			{
 				var switchView = (Switch)inflater.Inflate(Resource.Layout.filter_field_switch, parent, false);
 				switchView.Text = field.Label;
-				_binders.Add(() => switchView.Checked = equal.RestraintValue);
-				_binders.Last()();
+				Bind(() => switchView.Checked = equal.RestraintValue);
 				switchView.CheckedChange += (sender, e) => equal.RestraintValue = e.IsChecked;
 				return switchView;
 			}
@@ -122,8 +130,7 @@ namespace Dratavo.Media.GameDatabase.Android.Filters
 			var fuzzy = field.Restraint as FuzzyRestraint;
 			if (fuzzy != null)
 			{
-				_binders.Add(() => text.Text = fuzzy.RestraintValue);
-				_binders.Last()();
+				Bind(() => text.Text = fuzzy.RestraintValue);
 				text.TextChanged += (sender, e) => fuzzy.RestraintValue = text.Text;
 			}
 			return view;
@@ -140,8 +147,7 @@ namespace Dratavo.Media.GameDatabase.Android.Filters
 			spinner.Adapter = new ArrayAdapter(Activity, global::Android.Resource.Layout.SimpleSpinnerDropDownItem, names);
 
 			// Position 0 is "Any", so option i shows at position i + 1.
-			_binders.Add(() => spinner.SetSelection(field.Options.IndexOf(field.SelectedOption) + 1));
-			_binders.Last()();
+			Bind(() => spinner.SetSelection(field.Options.IndexOf(field.SelectedOption) + 1));
 			spinner.ItemSelected += (sender, e) => field.SelectedOption = e.Position == 0 ? null : field.Options[e.Position - 1];
 			return view;
 		}
@@ -154,14 +160,13 @@ namespace Dratavo.Media.GameDatabase.Android.Filters
 			var max = view.FindViewById<EditText>(Resource.Id.filter_range_max);
 
 			var binding = false;
-			_binders.Add(() =>
+			Bind(() =>
 			{
 				binding = true;
 				min.Text = range.Valid ? range.LowerBound.ToString() : string.Empty;
 				max.Text = range.Valid ? range.UpperBound.ToString() : string.Empty;
 				binding = false;
 			});
-			_binders.Last()();
 
 			EventHandler<global::Android.Text.TextChangedEventArgs> onChanged = (sender, e) =>
 			{
