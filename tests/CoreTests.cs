@@ -164,6 +164,8 @@ namespace Alvenix.Tests
 			opened.SwapPositions(1, 4);
 			Assert.True(opened.IsSaveButtonEnabled);
 			Assert.Equal(28, stored.Field[1].Player.Id);
+			// The phone tests share this process and its squads.
+			SquadManager.DeleteLocalSquad(stored);
 		}
 
 		[Fact]

@@ -21,9 +21,10 @@ namespace AndroidDevice
 		private readonly List<string> _browserUrls = new List<string>();
 
 		/// <summary>
-		/// Pool threads that the host (a test runner, say) keeps busy before the app starts.
+		/// Pool threads that the host (a test runner, say) keeps busy: the fewest seen, since the
+		/// count at launch may include the host's own passing work.
 		/// </summary>
-		private readonly int _hostBusyWorkers = BusyWorkers();
+		private int _hostBusyWorkers = BusyWorkers();
 
 		private Phone()
 		{
@@ -201,16 +202,18 @@ namespace AndroidDevice
 
 		/// <summary>
 		/// Waits until the UI queue is empty and no background work has run for a while (longer
-		/// than the app's own pauses), five seconds at most.
+		/// than the app's own pauses), ten seconds at most.
 		/// </summary>
 		public void WaitQuiet()
 		{
 			var watch = Stopwatch.StartNew();
 			var quietSince = watch.ElapsedMilliseconds;
-			while (watch.ElapsedMilliseconds < 5000)
+			while (watch.ElapsedMilliseconds < 10000)
 			{
 				var idle = Looper.MainLooper.WaitIdle(100);
-				if (!idle || ThreadPool.PendingWorkItemCount > 0 || BusyWorkers() > _hostBusyWorkers)
+				var busy = BusyWorkers();
+				_hostBusyWorkers = Math.Min(_hostBusyWorkers, busy);
+				if (!idle || ThreadPool.PendingWorkItemCount > 0 || busy > _hostBusyWorkers)
 					quietSince = watch.ElapsedMilliseconds;
 				else if (watch.ElapsedMilliseconds - quietSince >= 700)
 					return;
