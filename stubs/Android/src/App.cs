@@ -36,7 +36,6 @@ namespace Android.App
 		internal const int Destroyed = 0, Created = 1, Started = 2, Resumed = 3;
 
 		private readonly Menu _optionsMenu = new Menu();
-		private bool _menuPosted;
 		private bool _wasStopped;
 		private bool _shown;
 
@@ -104,12 +103,8 @@ namespace Android.App
 		/// <summary>Rebuilds the options menu after the current UI work.</summary>
 		public void InvalidateOptionsMenu()
 		{
-			if (_menuPosted)
-				return;
-			_menuPosted = true;
-			Looper.MainLooper.Post(() =>
+			Looper.MainLooper.PostOnce((this, "menu"), () =>
 			{
-				_menuPosted = false;
 				if (IsDestroyed)
 					return;
 				_optionsMenu.Clear();

@@ -23,6 +23,7 @@ namespace Android.OS
 		public static readonly List<Exception> Errors = new List<Exception>();
 
 		private readonly BlockingCollection<Action> _queue = new BlockingCollection<Action>();
+		private readonly ConcurrentDictionary<object, bool> _postedOnce = new ConcurrentDictionary<object, bool>();
 		private readonly Thread _thread;
 		private int _pending;
 
@@ -40,6 +41,21 @@ namespace Android.OS
 		{
 			Interlocked.Increment(ref _pending);
 			_queue.Add(action);
+		}
+
+		/// <summary>
+		/// Posts the action unless one under the same key still waits in the queue, so that many
+		/// requests before the next pass make one pass.
+		/// </summary>
+		public void PostOnce(object key, Action action)
+		{
+			if (!_postedOnce.TryAdd(key, true))
+				return;
+			Post(() =>
+			{
+				_postedOnce.TryRemove(key, out _);
+				action();
+			});
 		}
 
 		/// <summary>Runs the action on the UI thread and waits for it; its exception is rethrown here.</summary>

@@ -112,7 +112,6 @@ namespace Android.Support.V4.App
 		private readonly FragmentActivity _activity;
 		private readonly List<FragmentTransaction> _backStack = new List<FragmentTransaction>();
 		private readonly List<Action> _pending = new List<Action>();
-		private bool _executePosted;
 		private int _batch;
 
 		internal FragmentManager(FragmentActivity activity, Fragment parent)
@@ -170,14 +169,7 @@ namespace Android.Support.V4.App
 		internal void Enqueue(Action action)
 		{
 			_pending.Add(action);
-			if (_executePosted)
-				return;
-			_executePosted = true;
-			Looper.MainLooper.Post(() =>
-			{
-				_executePosted = false;
-				ExecutePendingTransactions();
-			});
+			Looper.MainLooper.PostOnce((this, "execute"), () => ExecutePendingTransactions());
 		}
 
 		private bool Batch(Func<bool> work)

@@ -57,7 +57,6 @@ namespace Android.Support.V4.View
 		private readonly Dictionary<int, object> _items = new Dictionary<int, object>();
 		private PagerAdapter _adapter;
 		private int _current;
-		private bool _populatePosted;
 
 		public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
@@ -120,12 +119,8 @@ namespace Android.Support.V4.View
 
 		private void PostPopulate()
 		{
-			if (_populatePosted)
-				return;
-			_populatePosted = true;
-			Looper.MainLooper.Post(() =>
+			Looper.MainLooper.PostOnce((this, "populate"), () =>
 			{
-				_populatePosted = false;
 				var adapter = _adapter;
 				if (adapter == null || adapter.Count == 0)
 					return;

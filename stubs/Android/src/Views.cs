@@ -69,7 +69,6 @@ namespace Android.Views
 		private ViewStates _visibility;
 		private int _id = NoId;
 		private string _idName;
-		private bool _drawPosted;
 
 		public View(Context context)
 		{
@@ -272,12 +271,8 @@ namespace Android.Views
 
 		public void Invalidate()
 		{
-			if (_drawPosted)
-				return;
-			_drawPosted = true;
-			Looper.MainLooper.Post(() =>
+			Looper.MainLooper.PostOnce((this, "draw"), () =>
 			{
-				_drawPosted = false;
 				var canvas = new Canvas(Width, Height);
 				OnDraw(canvas);
 				LastDrawing = canvas.Operations;
@@ -427,7 +422,6 @@ namespace Android.Views
 	public class ViewTreeObserver
 	{
 		private static readonly List<ViewTreeObserver> Observers = new List<ViewTreeObserver>();
-		private static bool _layoutPosted;
 		private readonly View _view;
 		private readonly List<IOnGlobalLayoutListener> _listeners = new List<IOnGlobalLayoutListener>();
 
@@ -450,12 +444,10 @@ namespace Android.Views
 
 		internal static void RequestLayout()
 		{
-			if (_layoutPosted || Observers.Count == 0)
+			if (Observers.Count == 0)
 				return;
-			_layoutPosted = true;
-			Looper.MainLooper.Post(() =>
+			Looper.MainLooper.PostOnce(Observers, () =>
 			{
-				_layoutPosted = false;
 				Observers.RemoveAll(o => o._listeners.Count == 0);
 				foreach (var observer in Observers.Where(o => o._view.IsAttachedToWindow).ToList())
 					foreach (var listener in observer._listeners.ToList())

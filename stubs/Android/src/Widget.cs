@@ -287,7 +287,6 @@ namespace Android.Widget
 	{
 		private ISpinnerAdapter _adapter;
 		private int _reported = -1;
-		private bool _reportPosted;
 
 		public Spinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
@@ -319,12 +318,8 @@ namespace Android.Widget
 
 		private void PostReport()
 		{
-			if (_reportPosted)
-				return;
-			_reportPosted = true;
-			Looper.MainLooper.Post(() =>
+			Looper.MainLooper.PostOnce((this, "report"), () =>
 			{
-				_reportPosted = false;
 				if (SelectedItemPosition == _reported || SelectedItemPosition < 0)
 					return;
 				_reported = SelectedItemPosition;
