@@ -65,6 +65,17 @@ namespace Alvenix.Tests
 				Assert.True(DataParser.Parse(connection, update, DependencyTree.Parse(update.Schema), null));
 				Assert.Equal(new[] { "O'Neil", "Gomez II", "New" }, connection.QueryScalars<string>("SELECT name FROM players ORDER BY ID"));
 				Assert.Equal(10, connection.ExecuteScalar<int>("SELECT club FROM players WHERE ID = 2"));
+
+				// A row that can't be written fails the update.
+				var bad = DataParser.GetDatabase(@"{""Version"": ""7"", ""Schema"": {""Tables"": [{""Name"": ""players"", ""Columns"": []}]},
+					""Data"": [{""TableName"": ""players"", ""Data"": [{""ID"": ""4"", ""nickname"": ""x""}, {""ID"": ""5"", ""name"": ""Later""}]}]}");
+				Assert.False(DataParser.Parse(connection, bad, DependencyTree.Parse(bad.Schema), null));
+
+				// A second full download replaces a table outside the dependency order with its new schema.
+				var notesWithAuthor = Payload.Replace(@"""text"", ""Type"": ""text""}", @"""text"", ""Type"": ""text""}, {""Name"": ""author"", ""Type"": ""text""}")
+					.Replace(@"""text"": ""kept""", @"""text"": ""kept"", ""author"": ""Ana""");
+				Assert.True(DatabaseUtils.DownloadDatabase(sqlite, notesWithAuthor).Result);
+				Assert.Equal("Ana", connection.ExecuteScalar<string>("SELECT author FROM notes"));
 			}
 			finally
 			{
@@ -78,6 +89,12 @@ namespace Alvenix.Tests
 			var tree = DependencyTree.Parse(DataParser.GetDatabase(Payload).Schema);
 			Assert.Equal(new[] { "leagues", "clubs", "players" }, tree.GetDependencies().Select(n => n.TableName));
 			Assert.Equal(4, tree.Tables.Count);
+
+			// A table that references itself and is referenced by another.
+			var selfReferencing = new DependencyTree();
+			selfReferencing.AddDependency("clubs", "clubs");
+			selfReferencing.AddDependency("players", "clubs");
+			Assert.Equal(new[] { "clubs", "players" }, selfReferencing.GetDependencies().Select(n => n.TableName));
 		}
 
 		[Fact]
@@ -116,8 +133,10 @@ namespace Alvenix.Tests
 			var rare = new Field("Rare", "p.rare", FieldType.BOOLEAN);
 			var filter = NewFilter(rating, name, level, rare);
 
+			// A boolean field nobody set restrains nothing.
+			Assert.False(filter.HasActiveFilters());
 			Assert.Equal("SELECT p.ID,p.name AS title1,c.name AS column1,p.image AS image1 FROM p LEFT JOIN c ON p.club = c.id INNER JOIN n ON p.nation = n.id LEFT OUTER JOIN l ON p.league = l.id"
-				+ " WHERE p.rare = 'False' GROUP BY p.ID ORDER BY p.rating DESC,p.id DESC LIMIT 1000;", filter.GenerateSql());
+				+ " GROUP BY p.ID ORDER BY p.rating DESC,p.id DESC LIMIT 1000;", filter.GenerateSql());
 
 			var range = (RangeRestraint<int>)rating.Restraint;
 			range.LowerBound = 80;
@@ -125,6 +144,7 @@ namespace Alvenix.Tests
 			range.Inverted = true;
 			((FuzzyRestraint)name.Restraint).RestraintValue = "O'N";
 			level.SelectedOption = level.Options[1];
+			((EqualRestraint<bool>)rare.Restraint).RestraintValue = false;
 			rare.Restraint.Inverted = true;
 			// A restraint added directly is used unless a field already restrains its column.
 			filter.AddRestraint(new EqualRestraint<string>("p.position", "ST"));
@@ -134,7 +154,7 @@ namespace Alvenix.Tests
 			Assert.True(filter.HasActiveFilters());
 
 			filter.ResetRestraints();
-			Assert.Contains(" WHERE p.rare <> 'False' AND p.position = 'ST' AND p.level = 'gold' GROUP BY", filter.GenerateSql());
+			Assert.Contains(" WHERE p.position = 'ST' AND p.level = 'gold' GROUP BY", filter.GenerateSql());
 		}
 
 		[Fact]
@@ -160,6 +180,9 @@ namespace Alvenix.Tests
 			Assert.Equal("50-60", range.ToString());
 			Assert.Equal("mü", fuzzy.RestraintValue);
 			Assert.Same(level.Options[0], level.SelectedOption);
+			// A second cancel returns to the same saved state.
+			viewModel.RevertChanges();
+			Assert.Equal("mü", fuzzy.RestraintValue);
 
 			viewModel.ResetButtonTouched();
 			Assert.False(range.Valid);

@@ -57,9 +57,9 @@ namespace Dratavo.Media.GameDatabase.Common.DatabaseImporter
 
 				foreach (TableData table in db.Data)
 				{
-					// These tables report progress as row index over 1, so values exceed 1 for any
-					// table with more than two rows.
-					InsertData(connection, table, updateProgress, 0, 1);
+					// These tables continue the running total after the tree's tables.
+					InsertData(connection, table, updateProgress, currentProgress, maxProgress);
+					currentProgress += table.Data.Count;
 				}
 
 				return true;
@@ -161,6 +161,7 @@ namespace Dratavo.Media.GameDatabase.Common.DatabaseImporter
 			catch (Exception ex)
 			{
 				Logger.Error("Failed to insert data into table. SQL: " + sql, ex, true);
+				throw;
 			}
 		}
 

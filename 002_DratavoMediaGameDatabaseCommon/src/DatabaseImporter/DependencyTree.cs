@@ -59,6 +59,11 @@ namespace Dratavo.Media.GameDatabase.Common.DatabaseImporter
 			var parent = GetNode(parentTable);
 			var child = GetNode(childTable);
 
+			// A table that references itself needs no other table first, and a link to itself
+			// would make the walk endless.
+			if (parent == child)
+				return;
+
 			if (!parent.Children.Contains(child))
 			{
 				parent.Children.Add(child);

@@ -45,6 +45,7 @@ namespace Dratavo.Media.GameDatabase.Common.DatabaseImporter
 
 				foreach (TableSchema t in remainingTables.Values)
 				{
+					connection.Execute(string.Format("DROP TABLE IF EXISTS {0};", QuoteIdentifier(t.Name)));
 					CreateTable(connection, t, databaseType);
 				}
 
@@ -58,8 +59,8 @@ namespace Dratavo.Media.GameDatabase.Common.DatabaseImporter
 		}
 
 		/// <summary>
-		/// Failures are logged and swallowed, so Parse still returns true when a single table fails
-		/// to create.
+		/// Failures are logged and passed on, so Parse returns false when a single table fails to
+		/// create.
 		/// </summary>
 		private static void CreateTable(SQLiteConnection connection, TableSchema table, DatabaseType databaseType)
 		{
@@ -99,6 +100,7 @@ namespace Dratavo.Media.GameDatabase.Common.DatabaseImporter
 			catch (Exception ex)
 			{
 				Logger.Error("Failed to create table. SQL: " + sql, ex, true);
+				throw;
 			}
 		}
 

@@ -11,12 +11,17 @@ namespace Dratavo.Media.GameDatabase.Common.Filters
 		/// <summary>
 		/// Gets an indicator if this restraint is valid for selecting rows.
 		/// </summary>
-		public bool Valid { get { return RestraintValue != null; } }
+		public bool Valid { get { return RestraintValue != null && _set; } }
 
 		/// <summary>
 		/// Gets the value the value of the field is to be compared against.
 		/// </summary>
-		public T RestraintValue { get; set; }
+		public T RestraintValue { get { return _restraintValue; } set { _restraintValue = value; _set = true; } }
+
+		private T _restraintValue;
+		// A value type such as bool is never null, so whether a value was given is kept apart.
+		private bool _set;
+		private bool _savedSet;
 
 		/// <summary>
 		/// Gets the database column name this restraint is to be applied to.
@@ -76,9 +81,9 @@ namespace Dratavo.Media.GameDatabase.Common.Filters
 		/// </summary>
 		public void Clear()
 		{
-			// For a reference type this makes Valid false; for a value type such as bool the
-			// default is still non-null, so Valid stays true after clearing.
+			// Valid is false afterwards for a value type such as bool too.
 			RestraintValue = default(T);
+			_set = false;
 		}
 
 		/// <summary>
@@ -86,9 +91,9 @@ namespace Dratavo.Media.GameDatabase.Common.Filters
 		/// </summary>
 		public void Revert()
 		{
-			// Unlike FuzzyRestraint, the saved value is kept, so repeated reverts return to the
-			// same point.
+			// The saved value is kept, so repeated reverts return to the same point.
 			RestraintValue = SavedRestraintValue;
+			_set = _savedSet;
 		}
 
 		/// <summary>
@@ -97,6 +102,7 @@ namespace Dratavo.Media.GameDatabase.Common.Filters
 		public void Save()
 		{
 			SavedRestraintValue = RestraintValue;
+			_savedSet = _set;
 		}
 
 		/// <summary>

@@ -63,10 +63,8 @@ namespace Dratavo.Media.GameDatabase.Common.Filters
 		/// </summary>
 		public void Revert()
 		{
-			// The saved value is consumed: a second Revert without a new Save clears the value to
-			// null.
+			// The saved value is kept, so repeated reverts return to the same point.
 			RestraintValue = SavedRestraintValue;
-			SavedRestraintValue = null;
 		}
 
 		/// <summary>
