@@ -126,6 +126,24 @@ namespace Alvenix.Tests
 			// 170 over 12 = 14.17; Reed adds 72.83, Holloway floor(34.42) = 34: 276.83 -> 277 / 12 = 23.
 			Assert.Equal(23, vm.Rating);
 			Assert.True(redraws >= 6);
+
+			// Reed made loyal through the edit dialog keeps his position: 3 + 1, and the save sends it.
+			vm.CardClicked(0);
+			var edit = new EditPlayerViewModel(vm.Id);
+			edit.SetLoyal(true);
+			edit.SaveButtonClicked();
+			Assert.Equal("ST", vm.DisplayedPlayers[0].Position);
+			Assert.Equal(4, vm.Chemistry);
+			Assert.Equal("true", vm.SquadViewModel.Squad.GetServerSaveParameters()["field_1_loyalty"]);
+		}
+
+		[Fact]
+		public void FormationLinksGoBothWaysAndASquadWithoutOneConverts()
+		{
+			foreach (var formation in Formation.Formations)
+				foreach (var slot in formation.FieldSlots)
+					Assert.All(slot.Links, link => Assert.Contains(slot.Slot, formation.FieldSlots[link].Links));
+			Assert.Null(new Squad().ToSquadData().formation);
 		}
 
 		[Fact]

@@ -40,7 +40,17 @@ namespace Alvenix.Tests
 				Directory.CreateDirectory(Path.GetDirectoryName(target));
 				File.Copy(file, target);
 			}
-			var start = new ProcessStartInfo("dotnet", $"AndroidDevice.dll --data \"{copy}\"") { WorkingDirectory = AppContext.BaseDirectory, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+			return Start(copy);
+		}
+
+		/// <summary>
+		/// Starts the app in another process on the storage folder given and quits: the screen and the log.
+		/// </summary>
+		private static string Start(string folder, string server = null)
+		{
+			var start = new ProcessStartInfo("dotnet", $"AndroidDevice.dll --data \"{folder}\"") { WorkingDirectory = AppContext.BaseDirectory, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+			if (server != null)
+				start.Environment["DRATAVO_SERVER"] = server;
 			using (var process = Process.Start(start))
 			{
 				process.StandardInput.WriteLine("quit");
@@ -63,6 +73,17 @@ namespace Alvenix.Tests
 			Assert.Contains(LoggedIn, later);
 			Assert.Contains("No update necessary.", later);
 			Assert.DoesNotContain("copied", later);
+		}
+
+		[Fact]
+		public void StartOfflineAfterAnUnfinishedCopyCopiesAgainAndUsesTheBundledAssets()
+		{
+			var folder = Directory.CreateDirectory(Path.Combine(_fixture.Folder, "unfinished-" + Guid.NewGuid())).FullName;
+			File.WriteAllText(Path.Combine(folder, "Alvenix.db3"), "");
+			File.WriteAllText(Path.Combine(folder, "settings.json"), "{\"AssetConfig\": \"not a config\"}");
+			var start = Start(folder, "http://127.0.0.1:1");
+			Assert.Contains("#NameTextView \"Rafael Moreira\"", start);
+			Assert.Contains("Loaded backup asset config.", start);
 		}
 
 		[Fact]
@@ -112,6 +133,8 @@ namespace Alvenix.Tests
 			details = Run("tap \"83\"");
 			Assert.Contains("#player_revision \"NIF\"", details);
 			Assert.Contains("#card_rating \"83\"", details);
+			// The chosen version stays after the screen is left and shown again.
+			Assert.Contains("#player_revision \"NIF\"", Run("tap \"Comments\"", "tap commentPostButton", "back"));
 			Assert.Contains("#NameTextView", Run("menu PLAYERS", "type SearchEditText \"\""));
 		}
 

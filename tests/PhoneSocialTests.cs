@@ -38,6 +38,8 @@ namespace Alvenix.Tests
 				var again = Run("back", "tap \"Théo Girard\"");
 				Assert.Equal(Hype(before) + 1, Hype(again));
 				Assert.Contains("ImageButton #upvote_button (disabled)", again);
+				// Logged out, the vote is no longer restored.
+				Assert.Contains("ImageButton #upvote_button\n", Run("menu LOGOUT", "type SearchEditText Girard", "tap \"Théo Girard\""));
 			}
 			finally { Run("menu LOGOUT", "type SearchEditText \"\""); }
 		}
@@ -52,7 +54,8 @@ namespace Alvenix.Tests
 				Assert.Contains("#commentMessage \"Weak foot lets him down for me.\"", thread);
 				Assert.DoesNotContain("Fair, saves 200k too.", thread);
 				Assert.Contains("#commentMessage \"Fair, saves 200k too.\"", Run("tap commentMoreButton"));
-				Assert.Contains("hint=\"Reply to rheinfan\"", Run("tap commentReply#1"));
+				// A reply to a comment that has no replies yet.
+				Assert.Contains("hint=\"Reply to rheinfan\"", Run("tap commentReply#3"));
 				Run("type commentField Only against weak defences.");
 				Assert.Contains("#commentMessage \"Only against weak defences.\"", Run("tap commentSubmitButton"));
 				var voted = Run("tap commentUpVote#1");
@@ -74,6 +77,7 @@ namespace Alvenix.Tests
 			Assert.Contains("Button #formationButton \"433\" (disabled)", squad);
 			Assert.DoesNotContain("#saveButton", squad);
 			Assert.Contains("#commentMessage \"Two legends at the back is a bit much.\"", Run("tap commentButton"));
+			Assert.Contains("#commentMessage \"Two legends at the back is a bit much.\"", Run("tap \"rheinfan\"", "back"));
 			Run("menu PLAYERS");
 		}
 

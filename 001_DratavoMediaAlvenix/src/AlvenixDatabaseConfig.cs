@@ -24,7 +24,7 @@ namespace Dratavo.Media.Alvenix
             this.CurrentDatabaseVersion = string.Empty;
         }
 
-        public string DatabaseDownloadUrl => $"http://api.example/api/17/database/{this.CurrentDatabaseVersion}/";
+        public string DatabaseDownloadUrl => $"https://api.example/api/17/database/{this.CurrentDatabaseVersion}/";
 
         public string CurrentDatabaseVersion { get; set; }
 
@@ -36,7 +36,7 @@ namespace Dratavo.Media.Alvenix
         /// {0} is a string.Format placeholder for the current version, filled in by the caller,
         /// unlike the interpolated download URL.
         /// </summary>
-        public string DatabaseUpdateUrl => "http://api.example/api/17/database/update-available/?CurrentVersion={0}";
+        public string DatabaseUpdateUrl => "https://api.example/api/17/database/update-available/?CurrentVersion={0}";
 
         public override string Title => "Alvenix";
 

@@ -144,16 +144,18 @@ namespace Dratavo.Media.Alvenix
 		{
 			try
 			{
-				// The session is cleared at once. Stored settings and the UI are reset later on
-				// the main thread, and Success is returned without waiting for that work.
+				// The session and the cookies that carry it are cleared at once. Stored settings and
+				// the UI are reset later on the main thread, and Success is returned without waiting
+				// for that work.
 				SessionId = null;
+				_cookies = null;
 
 				// Clear the user's data, then close the side navigation and go to the first content page.
 				MasterViewModel.Instance.InvokeOnMainThread(() =>
 				{
 					SquadManager.ClearUserSquads();
 
-					CrossSettings.Current.AddOrUpdateValue(USERNAME_KEY, string.Empty);
+					CrossSettings.Current.AddOrUpdateValue(USERNAME_KEY, 0);
 					CrossSettings.Current.AddOrUpdateValue(SESSION_ID_KEY, string.Empty);
 					MasterViewModel.Instance.View.CloseSideNavigation(true);
 					MasterViewModel.Instance.View.NavigateToFirstContent();

@@ -258,12 +258,12 @@ namespace StubServer
 
 		int Depth(Comment c) => c.parent == null ? 0 : 1 + Depth(_state.comments.Find(p => p.id == c.parent));
 
-		/// <summary>A comment with its replies; a held comment's replies are left out (more) unless full.</summary>
+		/// <summary>A comment with its replies (null when it has none); a held comment's replies are left out (more) unless full.</summary>
 		object Thread(Comment c, bool full)
 		{
 			var replies = Replies(c.id).ToList();
 			var cut = c.held && !full;
-			return new { item = Item(c), children = cut ? new List<object>() : replies.Select(r => Thread(r, full)).ToList(), more = cut && replies.Count > 0 };
+			return new { item = Item(c), children = cut ? new List<object>() : replies.Count == 0 ? null : replies.Select(r => Thread(r, full)).ToList(), more = cut && replies.Count > 0 };
 		}
 
 		object Item(Comment c)

@@ -19,11 +19,11 @@ namespace Dratavo.Media.Alvenix.Helpers
         /// </summary>
         public static void InitializeAssetConfig()
         {
-            // This catch only sees failures raised while starting the task; exceptions inside the
-            // task body are not caught here.
-            try
+            // The catch is inside the task, so a failed download or a bad saved copy falls back
+            // to the bundled file.
+            Task.Run(() =>
             {
-                Task.Run(() =>
+                try
                 {
                     var assetConfig = Authentication.LoadAssetConfig();
                     if(assetConfig != null)
@@ -44,14 +44,13 @@ namespace Dratavo.Media.Alvenix.Helpers
                     {
                         LoadLocalAssetConfig();
                     }
-                });
-            }
-            catch(Exception ex)
-            {
-                Logger.Error("Failed to load asset config.", ex, true);
-                LoadLocalAssetConfig();
-            }
-            
+                }
+                catch(Exception ex)
+                {
+                    Logger.Error("Failed to load asset config.", ex, true);
+                    LoadLocalAssetConfig();
+                }
+            });
         }
 
         /// <summary>

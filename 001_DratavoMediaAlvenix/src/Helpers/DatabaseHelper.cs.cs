@@ -144,9 +144,10 @@ namespace Dratavo.Media.Alvenix.Helpers
                 }
                 else
                 {
-                    // An existing file while no version is stored is treated as an error; the
-                    // catch below logs it and the update step is skipped.
-                    throw new Exception("Failed to initialize database due to the database file already existing.");
+                    // An existing file while no version is stored is left by a copy that failed, so
+                    // it is removed and the packaged file is copied again.
+                    file.DeleteAsync().Wait();
+                    return SetupDatabase();
                 }
 
                returnValue = UpdateDatabase();

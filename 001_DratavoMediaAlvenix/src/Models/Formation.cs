@@ -297,7 +297,7 @@ namespace Dratavo.Media.Alvenix.Models
                                 new FieldSlot(6, "LB", new [] { 0, 3, 7 }, 0.12F, 0.67F),
                                 new FieldSlot(7, "CB", new [] { 3, 6, 8, 10 }, 0.32F, 0.7F),
                                 new FieldSlot(8, "CB", new [] { 5, 7, 9, 10 }, 0.68F, 0.7F),
-                                new FieldSlot(9, "RB", new [] { 5, 8 }, 0.88F, 0.67F),
+                                new FieldSlot(9, "RB", new [] { 2, 5, 8 }, 0.88F, 0.67F),
                                 new FieldSlot(10, "GK", new [] { 7, 8 }, 0.5F, 0.84F)
                             }
                   ),
@@ -417,7 +417,7 @@ namespace Dratavo.Media.Alvenix.Models
                                 new FieldSlot(6, "CB", new [] { 8, 9, 10 }, 0.7F, 0.65F),
                                 new FieldSlot(7, "CB", new [] { 5, 8, 10 }, 0.3F, 0.65F),
                                 new FieldSlot(8, "CB", new [] { 3, 4, 6, 7, 10 }, 0.5F, 0.61F),
-                                new FieldSlot(9, "RWB", new [] { 4, 6 }, 0.9F, 0.56F),
+                                new FieldSlot(9, "RWB", new [] { 2, 4, 6 }, 0.9F, 0.56F),
                                 new FieldSlot(10, "GK", new [] { 6, 7, 8 }, 0.5F, 0.84F)
                             }
                   ),
@@ -433,7 +433,7 @@ namespace Dratavo.Media.Alvenix.Models
                                 new FieldSlot(7, "CB", new [] { 2, 5, 8, 10 }, 0.3F, 0.64F),
                                 new FieldSlot(8, "CB", new [] { 3, 6, 7, 10 }, 0.5F, 0.61F),
                                 new FieldSlot(9, "RWB", new [] { 4, 6 }, 0.9F, 0.59F),
-                                new FieldSlot(10, "GK", new [] { 8 }, 0.5F, 0.84F)
+                                new FieldSlot(10, "GK", new [] { 6, 7, 8 }, 0.5F, 0.84F)
                             }
                   )
             };

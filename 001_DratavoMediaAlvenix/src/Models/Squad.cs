@@ -873,7 +873,7 @@ namespace Dratavo.Media.Alvenix.Models
                 Squad = this,
                 section = Section,
                 tags = new List<string>(),
-                formation = Formation.Name,
+                formation = Formation?.Name,
                 name = Name,
                 created = Created.ToString(),
                 cover_image = CoverImageUrl,
@@ -1009,6 +1009,7 @@ namespace Dratavo.Media.Alvenix.Models
                     id = field_player.Player.Id.ToString();
                     type = "539";
 
+                    loyalty = field_player.IsLoyal ? "true" : "false";
                     position = field_player.Position;
                     chemistry = field_player.Chemistry.ToString();
                 }

@@ -29,7 +29,7 @@ namespace Dratavo.Media.Alvenix.Models
                         return _cache[id];
                     }
 
-                    var response = WebRequestHelper.GetAsync(string.Format("http://www.fansite.example/comments/get/signature/{0}/", id), null, null).Result;
+                    var response = WebRequestHelper.GetAsync(string.Format("https://www.fansite.example/comments/get/signature/{0}/", id), null, null).Result;
                     // The reply wraps the profile as {"signature": {"<id>": {...}}}. The prefix is
                     // stripped here, and the closing two braces are cut off next, so that only the
                     // inner object is parsed.

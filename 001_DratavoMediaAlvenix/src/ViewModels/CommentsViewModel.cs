@@ -72,7 +72,7 @@ namespace Dratavo.Media.Alvenix.ViewModels
             CommentKarma = comment.item.vote_sum.ToString();
             if (comment.item.TimeStamp.HasValue)
             {
-                Timestamp = DateTime.Today - comment.item.TimeStamp.Value < TimeSpan.FromDays(1)
+                Timestamp = comment.item.TimeStamp.Value >= DateTime.Today
                                 ? comment.item.TimeStamp.Value.ToString("h:mm tt", CultureInfo.InvariantCulture)
                                 : comment.item.TimeStamp.Value.ToString("MMM d", CultureInfo.InvariantCulture);
             }
@@ -254,13 +254,13 @@ namespace Dratavo.Media.Alvenix.ViewModels
                                                 Comment parentComment = GetCommentForId(commentId);
                                                 if (parentComment != null)
                                                 {
-                                                    parentComment.more = false;
                                                     var result = WebRequestHelper.GetAsync(string.Format(AlvenixUrls.MORE_COMMENTS_URL, ContentType, ContentId, parentComment.item.id), null);
                                                     var responseBody = result.Result;
 
                                                     var newComments = JsonConvert.DeserializeObject<BaseComment>(responseBody);
                                                     if (newComments != null)
                                                     {
+                                                        parentComment.more = false;
                                                         parentComment.AddMoreComments(newComments);
                                                         GenerateCommentItems();
                                                     }
@@ -300,6 +300,8 @@ namespace Dratavo.Media.Alvenix.ViewModels
                                                       {
                                                           var localComment = Comment.CreateLocalComment(comment);
                                                           localComment.item.depth = parentComment.item.depth + 1;
+                                                          if (parentComment.children == null)
+                                                              parentComment.children = new List<Comment>();
                                                           parentComment.children.Insert(0,localComment);
                                                       }
                                                       //ui update
@@ -388,7 +390,8 @@ namespace Dratavo.Media.Alvenix.ViewModels
                     _replyingCommentId = 0;
                 }
 
-                CollectChildComments(allComments, comment.children);
+                if (comment.children != null)
+                    CollectChildComments(allComments, comment.children);
 
                 if (comment.more)
                 {

@@ -22,6 +22,9 @@ namespace Dratavo.Media.Alvenix.ViewModels
         public EditPlayerViewModel(int squadBuilderViewModelId)
         {
             _squadViewModel = ViewModelManager.Fetch(squadBuilderViewModelId) as SquadBuilderViewModel;
+            // Saving without a change keeps the player's own position and loyalty.
+            _selectedPosition = SelectedPlayer.Position;
+            _isLoyal = SelectedPlayer.IsLoyal;
         }
 
         #endregion

@@ -160,12 +160,10 @@ namespace Dratavo.Media.Alvenix.ViewModels
 
                 var onUpVoted = UpVoted;
 
-                // Returning here when nobody subscribed to UpVoted also skips the server call
-                // below; down votes have no such early exit.
-                if (onUpVoted == null)
-                    return;
-                
-                onUpVoted(this, null);
+                if (onUpVoted != null)
+                {
+                    onUpVoted(this, null);
+                }
             }
             else
             {

@@ -26,6 +26,7 @@ namespace Dratavo.Media.Alvenix.ViewModels
 		private readonly FiltersViewModel _filtersViewModel;
 
 		private List<DatabaseListing> _players; 
+		private int _latestLoad;
 		private PlayersListItemViewModel _selectedItem;
 
 		public PlayersListViewModel()
@@ -71,14 +72,21 @@ namespace Dratavo.Media.Alvenix.ViewModels
 		/// </summary>
 		public void LoadListings()
 		{
-			// Each call starts its own task, so quick typing can run queries that overlap, and an
-			// older result can overwrite a newer one.
+			// Each call starts its own task, so quick typing can run queries that overlap; only the
+			// latest call's result is shown, so an older one can't overwrite it.
+			var load = System.Threading.Interlocked.Increment(ref _latestLoad);
 			Task.Run(new Action(() =>
 			{
 				try
 				{
-					Players = ListingLoader.Query(FieldFilter);
-					Logger.Info(string.Format("DatabaseViewController - Showing {0} listings.", Players.Count));
+					var players = ListingLoader.Query(FieldFilter);
+					lock (this)
+					{
+						if (load != _latestLoad)
+							return;
+						Players = players;
+					}
+					Logger.Info(string.Format("DatabaseViewController - Showing {0} listings.", players.Count));
 				}
 				catch (Exception e)
 				{

@@ -430,10 +430,10 @@ namespace Dratavo.Media.Alvenix.ViewModels
 		{
 			try
 			{
-				// Hide unused cards based on our slot positions
-				for (int i = Formation.FieldSlots.Count; i < CardViewModels.Count; i++)
+				// Hide unused cards based on our slot positions, and show the others again
+				for (int i = 0; i < CardViewModels.Count; i++)
 				{
-					CardViewModels[i].IsVisible = false;
+					CardViewModels[i].IsVisible = i < Formation.FieldSlots.Count;
 				}
 			}
 			catch (Exception e)

@@ -202,6 +202,7 @@ namespace Dratavo.Media.Alvenix.ViewModels
                                       {
                                           if (finalResults.Count == 0)
                                           {
+                                              Squads = finalResults;
                                               if (Failed != null) Failed(this, "There are no squads to display.");
                                           }
                                           else

@@ -248,12 +248,12 @@ namespace Dratavo.Media.Alvenix.Android.Adapters
 				CommentKarma.Text = _commentItem.CommentKarma;
 				Timestamp.Text = _commentItem.Timestamp;
 				Message.Text = _commentItem.Message;
+				SetVoteStatus(null);
 			}
 
 			/// <summary>
 			/// true disables upvote and hides downvote, false does the opposite, and null restores
-			/// both. Bind never calls this, so a recycled holder keeps the last vote state it was
-			/// given.
+			/// both. Bind restores both, so a recycled holder doesn't keep another comment's vote.
 			/// </summary>
 			private void SetVoteStatus(bool? vote)
 			{

@@ -73,6 +73,8 @@ namespace Dratavo.Media.Alvenix.Android.Views
             _viewModel.PropertyChanged += OnPropertyChanged;
             _viewModel.Failed += OnLoadCommentsFailed;
             _viewModel.PostCommentRequestGranted += OnPostCommentRequestGranted;
+            // Comments that arrived before this (or while paused) are shown at once.
+            _adapter.Refresh(_viewModel.CommentsModel);
         }
 
         public override void OnPause()

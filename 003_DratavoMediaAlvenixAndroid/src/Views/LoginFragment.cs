@@ -83,6 +83,9 @@ namespace Dratavo.Media.Alvenix.Android.Views {
             // Subscribing only while resumed avoids touching views after they are paused or gone,
             // and it pairs with the unsubscribe in OnPause.
             _viewModel.PropertyChanged += OnPropertyChanged;
+            // Changes made while not subscribed are applied now.
+            _loginButton.Enabled = _viewModel.CanExecuteLogin;
+            _errorMessage.Text = _viewModel.ErrorMessage;
         }
 
         public override void OnPause() {
@@ -91,8 +94,7 @@ namespace Dratavo.Media.Alvenix.Android.Views {
         }
 
         private void OnPropertyChanged(object sender, PropertyChangedEventArgs e) {
-            // The button's enabled state changes only through this notification; until
-            // CanExecuteLogin is first raised, it keeps the layout's value.
+            // Between resumes the button's enabled state changes only through this notification.
             if (e.PropertyName == nameof(LoginViewModel.CanExecuteLogin)) {
                 _loginButton.Enabled = _viewModel.CanExecuteLogin;
             }

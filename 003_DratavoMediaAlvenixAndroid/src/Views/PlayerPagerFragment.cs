@@ -73,8 +73,8 @@ namespace Dratavo.Media.Alvenix.Android.Views
         {
             base.OnResume();
             ViewModel.PropertyChanged += OnPropertyChanged;
-            // The player reloads on every resume, and that raises the PlayerModel change which
-            // fills the header.
+            // The player (the version last chosen in the header) reloads on every resume, and
+            // that raises the PlayerModel change which fills the header.
             ViewModel.LoadPlayer(Arguments.GetInt(PLAYER_ID_KEY));
         }
 
@@ -161,7 +161,8 @@ namespace Dratavo.Media.Alvenix.Android.Views
                 textView.Click += (sender, e) =>
                 {
                     // Loads the chosen version into the same shared view model, which in turn
-                    // rebuilds this header and the detail page.
+                    // rebuilds this header and the detail page; a resume loads it again.
+                    Arguments.PutInt(PLAYER_ID_KEY, otherVersionItem.PlayerId);
                     ViewModel.LoadPlayer(otherVersionItem.PlayerId);
                 };
                 _headerRevisionsContainer.AddView(textView);

@@ -173,13 +173,13 @@ namespace Dratavo.Media.Alvenix.Android.Views
 
         /// <summary>
         /// Runs on a System.Timers thread, not the UI thread, because the timer has no
-        /// synchronizing object.
+        /// synchronizing object; the search itself is handed to the UI thread.
         /// </summary>
         void _textChangedTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
             // Accents are stripped before searching, so typing "Muller" or "Müller" searches the
             // same text.
-            _viewModel.SearchTextChanged(RemoveDiacritics(_searchEditText.Text));
+            Activity?.RunOnUiThread(() => _viewModel.SearchTextChanged(RemoveDiacritics(_searchEditText.Text)));
         }
 
         void _searchEditText_TextChanged(object sender, TextChangedEventArgs e)

@@ -190,9 +190,8 @@ namespace Dratavo.Media.Alvenix.Android.Views
 
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
-            // _deleteMenuItem is null in read-only mode or when there was no squad view model, and
-            // this comparison then throws for any menu item.
-            if (item.ItemId == _deleteMenuItem.ItemId && _vm.IsTrashButtonEnabled)
+            // _deleteMenuItem is null in read-only mode or when there was no squad view model.
+            if (_deleteMenuItem != null && item.ItemId == _deleteMenuItem.ItemId && _vm.IsTrashButtonEnabled)
             {
                 _vm.TrashButtonClicked();
                 return true;

@@ -135,8 +135,8 @@ namespace Dratavo.Media.Alvenix.Android.Views
 			{
 				var order = Arguments.GetString(ORDER_KEY);
 				// When NewInstance got null parameters, PARAMS_KEY is absent and GetString returns
-				// null; the view model receives whatever JsonConvert yields for that.
-				var parameters = JsonConvert.DeserializeObject<Dictionary<string, string>>(Arguments.GetString(PARAMS_KEY));
+				// null; the view model then receives no parameters.
+				var parameters = JsonConvert.DeserializeObject<Dictionary<string, string>>(Arguments.GetString(PARAMS_KEY) ?? "{}");
 				_viewModel = new SquadsListViewModel(order, parameters);
 			}
 			else if (mode == SquadsListViewModel.SquadDisplayMode.User)

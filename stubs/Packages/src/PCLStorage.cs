@@ -24,6 +24,7 @@ namespace PCLStorage
 		string Name { get; }
 		string Path { get; }
 		Task<Stream> OpenAsync(FileAccess fileAccess);
+		Task DeleteAsync();
 	}
 
 	public interface IFolder
@@ -115,6 +116,12 @@ namespace PCLStorage
 				? File.OpenRead(Path)
 				: new FileStream(Path, FileMode.Open, System.IO.FileAccess.ReadWrite);
 			return Task.FromResult(stream);
+		}
+
+		public Task DeleteAsync()
+		{
+			File.Delete(Path);
+			return Task.CompletedTask;
 		}
 	}
 }
