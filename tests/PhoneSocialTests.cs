@@ -60,6 +60,8 @@ namespace Alvenix.Tests
 				Assert.Contains("#commentMessage \"Only against weak defences.\"", Run("tap commentSubmitButton"));
 				var voted = Run("tap commentUpVote#1");
 				Assert.Contains("ImageButton #commentUpVote (disabled)\n                      TextView #commentKarma \"1\"", voted);
+				// A starred comment keeps its star.
+				Assert.Contains("ImageButton #commentUpVote (disabled)\n                      TextView #commentKarma \"★\"", Run("tap commentUpVote#8"));
 				Run("tap commentPostButton", "type commentField Reed or Gómez up front?");
 				Assert.Contains("#commentMessage \"Reed or Gómez up front?\"", Run("tap commentSubmitButton"));
 			}

@@ -161,9 +161,11 @@ namespace Dratavo.Media.Alvenix.Android.Adapters
 					{
 						_commentItem.ViewModel.Vote(_commentItem.CommentId, true);
 						// Only the displayed karma changes, worked out from the bound item's text.
-						// For example, "12" shows "13" after an upvote. A non-numeric karma string
-						// makes Convert.ToInt32 throw.
-						CommentKarma.Text = (Convert.ToInt32(_commentItem.CommentKarma) + 1).ToString();
+						// For example, "12" shows "13" after an upvote. A starred comment's "★"
+						// stays as it is.
+						int karma;
+						if (int.TryParse(_commentItem.CommentKarma, out karma))
+							CommentKarma.Text = (karma + 1).ToString();
 						SetVoteStatus(true);
 					}
 				};
@@ -173,7 +175,9 @@ namespace Dratavo.Media.Alvenix.Android.Adapters
 					if (_commentItem != null)
 					{
 						_commentItem.ViewModel.Vote(_commentItem.CommentId, false);
-						CommentKarma.Text = (Convert.ToInt32(_commentItem.CommentKarma) - 1).ToString();
+						int karma;
+						if (int.TryParse(_commentItem.CommentKarma, out karma))
+							CommentKarma.Text = (karma - 1).ToString();
 						SetVoteStatus(false);
 					}
 				};
