@@ -200,14 +200,11 @@ namespace Dratavo.Media.Alvenix.ViewModels
 
                                       if (finalResults != null)
                                       {
+                                          // An empty list is shown too, so earlier squads don't stay on screen.
+                                          Squads = finalResults;
                                           if (finalResults.Count == 0)
                                           {
-                                              Squads = finalResults;
                                               if (Failed != null) Failed(this, "There are no squads to display.");
-                                          }
-                                          else
-                                          {
-                                              Squads = finalResults;
                                           }
                                       }
 
