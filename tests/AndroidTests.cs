@@ -17,7 +17,7 @@ using Xunit;
 
 namespace Alvenix.Tests
 {
-	/// <summary>The Android library (005) on the Android stand-in: navigation, the list adapter, filters.</summary>
+	/// <summary>The Android library (Dratavo.Media.Common.Android) on the Android stand-in: navigation, the list adapter, filters.</summary>
 	[Collection("Android")]
 	public class AndroidTests
 	{
