@@ -29,8 +29,6 @@ namespace Dratavo.Media.Alvenix
 		private static CookieContainer _cookies;
 		private static string _sessionId;
 
-		private static Action ac;
-
 		/// <summary>
 		/// A null or empty session both count as signed out. Logout stores an empty string for this
 		/// reason.
@@ -88,8 +86,8 @@ namespace Dratavo.Media.Alvenix
 				var response = WebRequestHelper.PostAsync("https://www.squadhub.example/api/login/", values, _cookies).Result;
 				if (String.IsNullOrEmpty(response))
 				{
-					var ofp = new Dictionary<string, object> { { "reason", "Login response was null or empty" } };
-					Answers.Instance.LogLogin("StandardLogin", false, ofp);
+					var failureAttributes = new Dictionary<string, object> { { "reason", "Login response was null or empty" } };
+					Answers.Instance.LogLogin("StandardLogin", false, failureAttributes);
 					return AuthenticationResult.Failure;
 				}
 
@@ -109,20 +107,20 @@ namespace Dratavo.Media.Alvenix
 					}
 				}
 
-				var fp = new Dictionary<string, object>();
+				var loginAttributes = new Dictionary<string, object>();
 				var loginResult = JsonConvert.DeserializeObject<LoginResult>(response);
 				// A rejected login clears the session so IsLoggedIn is false. UserId is still
 				// taken from the response.
 				if (!loginResult.Success)
 				{
 					SessionId = null;
-					fp.Add("reason", "Login result was not a success");
+					loginAttributes.Add("reason", "Login result was not a success");
 				}
 
 				UserId = loginResult.UserId;
 
 				Crashlytics.Instance.SetUserIdentifier(UserId.ToString());
-				Answers.Instance.LogLogin("StandardLogin", IsLoggedIn, fp);
+				Answers.Instance.LogLogin("StandardLogin", IsLoggedIn, loginAttributes);
 
 				// Failure means the server answered but did not sign the user in. Error is
 				// reserved for exceptions.
@@ -133,8 +131,8 @@ namespace Dratavo.Media.Alvenix
 				Logger.Warn("Failed to log in due to an exception occurring.", ex);
 
 				// The exception text goes into the analytics reason so failures can be told apart.
-				var login = new Dictionary<string, object> { { "reason", "Login failed due to an exception: " + ex } };
-				Answers.Instance.LogLogin("StandardLogin", false, login);
+				var exceptionAttributes = new Dictionary<string, object> { { "reason", "Login failed due to an exception: " + ex } };
+				Answers.Instance.LogLogin("StandardLogin", false, exceptionAttributes);
 
 				return AuthenticationResult.Error;
 			}
@@ -202,8 +200,8 @@ namespace Dratavo.Media.Alvenix
 
 				Logger.Info(string.Format("Squad response: {0}", response));
 
-				var fp = new Dictionary<string, object> { { "Is Local", false } };
-				Answers.Instance.LogCustom("Squad Save", fp);
+				var attributes = new Dictionary<string, object> { { "Is Local", false } };
+				Answers.Instance.LogCustom("Squad Save", attributes);
 			}
 			catch (Exception ex)
 			{
@@ -223,8 +221,8 @@ namespace Dratavo.Media.Alvenix
 				var response = WebRequestHelper.PostAsync(url, new Dictionary<string, string>(), _cookies).Result;
 				Logger.Info("Delete Squad Response: " + response);
 
-				var fp = new Dictionary<string, object> { { "Is Local", false } };
-				Answers.Instance.LogCustom("Squad Delete", fp);
+				var attributes = new Dictionary<string, object> { { "Is Local", false } };
+				Answers.Instance.LogCustom("Squad Delete", attributes);
 			}
 			catch (Exception ex)
 			{
@@ -250,13 +248,13 @@ namespace Dratavo.Media.Alvenix
 				var url = string.Format("https://www.squadhub.example/comments/create/{0}/{1}/", contentType, contentId);
 				response = WebRequestHelper.PostAsync(url, values, _cookies).Result;
 
-				var fp = new Dictionary<string, object> 
+				var attributes = new Dictionary<string, object> 
 				{ 
 					{ "Is Reply", false }, 
 					{ "Content Type", contentType.ToString() }, 
 					{ "Content Id", contentId.ToString() } 
 				};
-				Answers.Instance.LogCustom("Comment", fp);
+				Answers.Instance.LogCustom("Comment", attributes);
 			}
 			catch (Exception ex)
 			{
@@ -285,13 +283,13 @@ namespace Dratavo.Media.Alvenix
 				// 0.
 				if (parentCommentId != 0)
 				{
-					var fp = new Dictionary<string, object> 
+					var attributes = new Dictionary<string, object> 
 				{ 
 					{ "Is Reply", true }, 
 					{ "Content Type", contentType.ToString() }, 
 					{ "Content Id", contentId.ToString() } 
 				};
-					Answers.Instance.LogCustom("Comment", fp);
+					Answers.Instance.LogCustom("Comment", attributes);
 				}
 			}
 			catch (Exception ex)
@@ -319,12 +317,12 @@ namespace Dratavo.Media.Alvenix
 					Logger.Warn("Failed to vote for comment. Response Data = " + response);
 				}
 
-				var fp = new Dictionary<string, object> 
+				var attributes = new Dictionary<string, object> 
 				{
 					{ "Type", "Comment" }, 
 					{ "Is Upvote", upVote } 
 				};
-				Answers.Instance.LogCustom("Vote", fp);
+				Answers.Instance.LogCustom("Vote", attributes);
 			}
 			catch (Exception ex)
 			{
@@ -344,12 +342,12 @@ namespace Dratavo.Media.Alvenix
 				var url = string.Format("https://www.squadhub.example/votes/vote/539/{1}/{0}//17/players/{1}/{2}//", upVote ? "up" : "down", playerId, slug);
 				response = WebRequestHelper.PostAsync(url, new Dictionary<string, string>(), _cookies).Result;
 
-				var fp = new Dictionary<string, object> 
+				var attributes = new Dictionary<string, object> 
 				{
 					{ "Type", "Player" }, 
 					{ "Is Upvote", upVote } 
 				};
-				Answers.Instance.LogCustom("Vote", fp);
+				Answers.Instance.LogCustom("Vote", attributes);
 			}
 			catch (Exception ex)
 			{
@@ -413,8 +411,7 @@ namespace Dratavo.Media.Alvenix
 
 				var url = string.Format("https://www.squadhub.example/api/squads/get/17/{0}/", squadId);
 
-				CookieContainer cookies = _cookies;
-				response = WebRequestHelper.GetAsync(url, null, cookies).Result;
+				response = WebRequestHelper.GetAsync(url, null, _cookies).Result;
 				var result = JsonConvert.DeserializeObject<SquadDetailResponse>(response);
 
 				if (!string.IsNullOrEmpty(result.detail))
@@ -455,7 +452,7 @@ namespace Dratavo.Media.Alvenix
 				else
 					parameters.Add("order", order);
 
-				response = WebRequestHelper.GetAsync(string.Format("https://www.squadhub.example/ut/api/squads/"), parameters, _cookies).Result;
+				response = WebRequestHelper.GetAsync("https://www.squadhub.example/ut/api/squads/", parameters, _cookies).Result;
 				return JsonConvert.DeserializeObject<SquadResponse>(response);
 			}
 			catch (Exception ex)
@@ -498,8 +495,7 @@ namespace Dratavo.Media.Alvenix
 			{
 				var url = "https://www.squadhub.example/api/config/assets/";
 				response = WebRequestHelper.GetAsync(url, null, null).Result;
-				var result = JsonConvert.DeserializeObject<FifaMapping>(response);
-				return result;
+				return JsonConvert.DeserializeObject<FifaMapping>(response);
 			}
 			catch (Exception ex)
 			{
