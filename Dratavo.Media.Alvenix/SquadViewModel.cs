@@ -48,7 +48,7 @@ namespace Dratavo.Media.Alvenix
 			{
 				// The bench and the reserves share the bench slot list, so reserve index 7 maps to
 				// slot 0.
-				if (fieldPosition < 7)
+				if (fieldPosition < Squad.BENCH_SIZE)
 				{
 					// On the bench
 					fieldPlayer = Squad.Bench[fieldPosition];
@@ -57,8 +57,8 @@ namespace Dratavo.Media.Alvenix
 				else
 				{
 					// In the reserves
-					fieldPlayer = Squad.Reserve[fieldPosition - 7];
-					fieldSlot = Formation.Bench.FieldSlots[fieldPosition - 7];
+					fieldPlayer = Squad.Reserve[fieldPosition - Squad.BENCH_SIZE];
+					fieldSlot = Formation.Bench.FieldSlots[fieldPosition - Squad.BENCH_SIZE];
 				}
 			}
 

@@ -76,7 +76,7 @@ namespace Dratavo.Media.Alvenix.ViewModels
 				// Two outer margins plus four gaps between five cards: 2*10 + 4*10 = 60. A 560
 				// field gives (560-60)/5 = 100 width and 125 height.
 				var cardMarginTotal = CARD_MARGIN * 2 + (MAX_CARDS_ON_ROW - 1) * CARD_MARGIN;
-				return (FieldWidth - cardMarginTotal) / 5d;
+				return (FieldWidth - cardMarginTotal) / MAX_CARDS_ON_ROW;
 			}
 		}
 
@@ -376,7 +376,7 @@ namespace Dratavo.Media.Alvenix.ViewModels
 
 		public ICommand LaunchModalCommand { get; private set; }
 
-		public void Foo()
+		public void FillCardsWithRandomPlayers()
 		{
 			Task.Run(() =>
 			{
@@ -413,13 +413,13 @@ namespace Dratavo.Media.Alvenix.ViewModels
 				{
 					// Off the field, positions 0 to 6 are the bench and 7 onward are the reserves,
 					// so 9 means Reserve[2].
-					if (fieldPosition < 7)
+					if (fieldPosition < Squad.BENCH_SIZE)
 					{
 						SquadViewModel.Squad.Bench[fieldPosition].Player = player;
 					}
 					else
 					{
-						SquadViewModel.Squad.Reserve[fieldPosition - 7].Player = player;
+						SquadViewModel.Squad.Reserve[fieldPosition - Squad.BENCH_SIZE].Player = player;
 					}
 				}
 				OnPropertyChanged("SquadViewModel");
