@@ -341,10 +341,7 @@ namespace Dratavo.Media.Alvenix.Models
             {
                 // Wrapping the loaded squad makes its OriginalSquad the server copy. HasChanges
                 // and CanSave compare against that copy.
-                var s = new Squad(response);
-                var squad = new Squad(s);
-
-                return squad;
+                return new Squad(new Squad(response));
             }
             return null;
         }
@@ -497,24 +494,24 @@ namespace Dratavo.Media.Alvenix.Models
             }
 
             string slotPosition = slot.Position;
-            string capPosition = player.Position;
+            string playerPosition = player.Position;
 
             // If the positions match perfectly
-            if (slotPosition == capPosition)
+            if (slotPosition == playerPosition)
             {
                 return 3;
             }
         
             // If the slot position is related to the position of the player
             var related = RelatedPositions[slotPosition];
-            if (related.Contains(capPosition))
+            if (related.Contains(playerPosition))
             {
                 return 2;
             }
 
             // If the player's roll is in the slot position's un-related list
             var unrelated = UnrelatedPositions[slotPosition];
-            if (unrelated.Contains(capPosition))
+            if (unrelated.Contains(playerPosition))
             {
                 return 2;
             }
@@ -668,7 +665,7 @@ namespace Dratavo.Media.Alvenix.Models
                 int currentRatedPlayers = Field.Length;
                 FieldPlayer[] allPlayers = this.Field.Concat<FieldPlayer>(this.Bench).ToArray();
 
-                // Average runniungTotal between all players
+                // Average runningTotal between all players
                 for (int i = 0; i < allPlayers.Length; i++)
                 {
                     FieldPlayer field_player = allPlayers[i];
@@ -705,7 +702,7 @@ namespace Dratavo.Media.Alvenix.Models
                         }
                         else
                         {
-                            // If the player is on the bench o-r reserve, we want to calculate half the added rating
+                            // If the player is on the bench or reserve, we want to calculate half the added rating
                             runningTotal += (float)Math.Floor((player.rating - averageRating) / 2);
                         }
                     }
@@ -838,7 +835,7 @@ namespace Dratavo.Media.Alvenix.Models
                     // Raw chemistry is the style value times the position value, with .5 rounded
                     // away from zero. For example, a style score of 6 gives 3.5, and an exact
                     // position gives 3, so 10.5 rounds to 11. A loyal player then gets 12, which
-                    // line 806 caps to 10. A style of 2 with a related position of 2.5 gives
+                    // MAX_INDIVIDUAL_CHEMISTRY caps to 10. A style of 2 with a related position of 2.5 gives
                     // exactly 5.
                     var raw_chem_score = (int)Math.Round(ChemLink_Score * Position_Score, MidpointRounding.AwayFromZero);
                     var final_chemistry_score = raw_chem_score + loyaltyBonus;
@@ -868,7 +865,7 @@ namespace Dratavo.Media.Alvenix.Models
         /// <returns></returns>
         public SquadResponse.SquadData ToSquadData()
         {
-			var field = new SquadResponse.SquadData()
+			return new SquadResponse.SquadData()
             {
                 Squad = this,
                 section = Section,
@@ -890,8 +887,6 @@ namespace Dratavo.Media.Alvenix.Models
 				field_10_player = Field[9].Player?.Id,
 				field_11_player = Field[10].Player?.Id
             };
-
-			return field;
         }
 
         /// <summary>
