@@ -134,9 +134,9 @@ namespace Dratavo.Media.Alvenix
 
                 // Finds every other row with the same player_id, meaning the other card versions
                 // of the same person, leaving out the loaded row itself.
-                var allChildren = conn.GetAllWithChildren<Player>(x => (x.player_id == player.player_id) && (x.Id != player.Id));
+                var otherVersions = conn.GetAllWithChildren<Player>(x => (x.player_id == player.player_id) && (x.Id != player.Id));
 
-                player.OtherVersions.AddRange(allChildren);
+                player.OtherVersions.AddRange(otherVersions);
 
                 return player;
             }

@@ -127,10 +127,10 @@ namespace Dratavo.Media.Alvenix.Helpers
                     using (var stream = assembly.GetManifestResourceStream("Dratavo.Media.Alvenix.Alvenix.db3"))
                     {
                         var directory = FileSystem.Current.GetFolderFromPathAsync(databasePath).Result;
-                        var dataBasePath = directory.CreateFileAsync(databaseName, CreationCollisionOption.ReplaceExisting).Result;
+                        var databaseFile = directory.CreateFileAsync(databaseName, CreationCollisionOption.ReplaceExisting).Result;
                         Logger.Info("Preparing file at " + directory.Path);
 
-                        using (var db = dataBasePath.OpenAsync(FileAccess.ReadAndWrite).Result)
+                        using (var db = databaseFile.OpenAsync(FileAccess.ReadAndWrite).Result)
                         {
                             stream.CopyTo(db);
 
@@ -138,7 +138,7 @@ namespace Dratavo.Media.Alvenix.Helpers
                             // stream, so a failed copy leaves the version at 0 and setup runs
                             // again next launch.
                             CrossSettings.Current.AddOrUpdateValue(CURRENT_DATABASE_VERSION_KEY, LOCAL_DATABASE_VERSION);
-                            Logger.Info($"Local DB copied to {dataBasePath.Path} at version {LOCAL_DATABASE_VERSION}.");
+                            Logger.Info($"Local DB copied to {databaseFile.Path} at version {LOCAL_DATABASE_VERSION}.");
                         }
                     }
                 }

@@ -11,7 +11,7 @@ namespace Dratavo.Media.Alvenix.ViewModels
 
         public const string MODAL_KEY = "EditPlayerViewModel";
 
-        SquadBuilderViewModel _squadViewModel;
+        SquadBuilderViewModel _squadBuilderViewModel;
         string _selectedPosition;
         bool _isLoyal;
 
@@ -21,7 +21,7 @@ namespace Dratavo.Media.Alvenix.ViewModels
 
         public EditPlayerViewModel(int squadBuilderViewModelId)
         {
-            _squadViewModel = ViewModelManager.Fetch(squadBuilderViewModelId) as SquadBuilderViewModel;
+            _squadBuilderViewModel = ViewModelManager.Fetch(squadBuilderViewModelId) as SquadBuilderViewModel;
             // Saving without a change keeps the player's own position and loyalty.
             _selectedPosition = SelectedPlayer.Position;
             _isLoyal = SelectedPlayer.IsLoyal;
@@ -35,7 +35,7 @@ namespace Dratavo.Media.Alvenix.ViewModels
         {
             get
             {
-                return Squad.AllRelatedPositions[_squadViewModel.SelectedPlayer.Player.position].ToList();
+                return Squad.AllRelatedPositions[_squadBuilderViewModel.SelectedPlayer.Player.position].ToList();
             }
         }
 
@@ -43,7 +43,7 @@ namespace Dratavo.Media.Alvenix.ViewModels
         {
             get
             {
-                return _squadViewModel.SelectedPlayer;
+                return _squadBuilderViewModel.SelectedPlayer;
             }
         }
 
@@ -65,29 +65,29 @@ namespace Dratavo.Media.Alvenix.ViewModels
         {
             get
             {
-                return this._squadViewModel.IsShowingFormation ? "MOVE TO BENCH" : "MOVE TO FIELD";
+                return this._squadBuilderViewModel.IsShowingFormation ? "MOVE TO BENCH" : "MOVE TO FIELD";
             }
         }
 
         public void MoveToOtherFormation()
         {
-            _squadViewModel.MoveToOtherFormation();
-            _squadViewModel.BenchButtonClicked();
+            _squadBuilderViewModel.MoveToOtherFormation();
+            _squadBuilderViewModel.BenchButtonClicked();
             MasterViewModel.Instance.View.NavigateBack();
         }
 
         public void RemovePlayer()
         {
-            _squadViewModel.RemovePlayer();
+            _squadBuilderViewModel.RemovePlayer();
             MasterViewModel.Instance.View.NavigateBack();
         }
 
         public void SaveButtonClicked()
         {
-            _squadViewModel.SelectedPlayer.IsLoyal = _isLoyal;
-            _squadViewModel.SelectedPlayer.Position =  _selectedPosition;
-            _squadViewModel.SquadViewModel.Squad.CalculateChemistry();
-            _squadViewModel.Redraw();
+            _squadBuilderViewModel.SelectedPlayer.IsLoyal = _isLoyal;
+            _squadBuilderViewModel.SelectedPlayer.Position =  _selectedPosition;
+            _squadBuilderViewModel.SquadViewModel.Squad.CalculateChemistry();
+            _squadBuilderViewModel.Redraw();
             MasterViewModel.Instance.View.NavigateBack();
         }
 

@@ -80,7 +80,7 @@ namespace Dratavo.Media.Alvenix.ViewModels
 			ClubUrl = string.Format("http://images.example/static/img/17/clubs/{0}.png", listing.Images[1]);
 			NationUrl = string.Format("http://images.example/static/img/17/nations/{0}.png", listing.Images[2]);
 
-			GetStatGradientColors();
+			SetRatingGradientColors();
 		}
 
 		private string GetAvatarUrl()
@@ -97,7 +97,7 @@ namespace Dratavo.Media.Alvenix.ViewModels
 			return string.Format("http://images.example/static/img/17/players/{0}.png", _playerListing.Images[0]);
 		}
 
-		private void GetStatGradientColors()
+		private void SetRatingGradientColors()
 		{
 			var rating = Convert.ToInt32(_playerListing.Columns[0]);
 			var quality = QualityMethods.GetQuality(rating);
