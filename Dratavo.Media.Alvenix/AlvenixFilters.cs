@@ -56,8 +56,7 @@ namespace Dratavo.Media.Alvenix
             Filter.AddRestraints(Groups);
             // Inverted equality keeps goalkeepers out of every browse result, whatever the user
             // picks.
-            IFieldRestraint r = new EqualRestraint<string>("position", "GK") { Inverted = true };
-            Filter.AddRestraint(r);
+            Filter.AddRestraint(new EqualRestraint<string>("position", "GK") { Inverted = true });
         }
 
         /// <summary>
@@ -116,7 +115,7 @@ namespace Dratavo.Media.Alvenix
                 // FilterQueryResult.Column.
                 string query = string.Format("SELECT DISTINCT {1} AS Column FROM {0}", table, column);
                 var list = connection.Query<FilterQueryResult>(query);
-                return list.Select(x => { return x.Column; }).ToList();
+                return list.Select(x => x.Column).ToList();
             }
             catch (Exception ex)
             {

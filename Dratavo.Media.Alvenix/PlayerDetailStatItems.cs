@@ -133,7 +133,7 @@ namespace Dratavo.Media.Alvenix
                 new StatItem("Aggression", player.aggression),
             };
 
-            var statGroups = new List<ItemGroup>
+            return new List<ItemGroup>
             {
                 new ItemGroup("PACE", player.attr1, paceItems),
                 new ItemGroup("SHOOTING", player.attr2, shootingItems),
@@ -142,8 +142,6 @@ namespace Dratavo.Media.Alvenix
                 new ItemGroup("DEFENDING", player.attr5, defendingItems),
                 new ItemGroup("PHYSICAL", player.attr6, physicalItems),
             };
-
-            return statGroups;
         }
     }
 }

@@ -38,11 +38,11 @@ namespace Dratavo.Media.Alvenix
 				if (!string.IsNullOrEmpty(coins))
 				{
 					// Float maths with rounding: 1000 coins gives 950 to you and 50 as the cut.
-					YourCut = Math.Round((double)(System.Convert.ToInt32(coins) * 0.95f)).ToString();
-					EAsCut = Math.Round((double)(System.Convert.ToInt32(coins) * 0.05f)).ToString();
+					YourCut = Math.Round(System.Convert.ToInt32(coins) * 0.95f).ToString();
+					EAsCut = Math.Round(System.Convert.ToInt32(coins) * 0.05f).ToString();
 					// The price needed to net the given amount after 5%, rounded up: 1000 gives
 					// 1053.
-					SellFor = Math.Ceiling((double)(System.Convert.ToInt32(coins) / 0.95f)).ToString();
+					SellFor = Math.Ceiling(System.Convert.ToInt32(coins) / 0.95f).ToString();
 				}
 				else
 				{

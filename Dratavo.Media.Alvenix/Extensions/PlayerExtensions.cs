@@ -44,9 +44,7 @@ namespace Dratavo.Media.Alvenix.Extensions
         public static SharedColor GetBottomCardFontColor(this Player player)
         {
             var playerFontColors = player.CardFontColors;
-            var defaultColor = GetDefaultTextColor(playerFontColors);
-
-            return defaultColor;
+            return GetDefaultTextColor(playerFontColors);
         }
 
         private static SharedColor GetDefaultTextColor(Dictionary<string, SharedColor> playerFontColors)

@@ -567,10 +567,7 @@ namespace Dratavo.Media.Alvenix.Models
         public SharedColor GetBottomCardFontColor()
         {
             var colors = this.CardFontColors;
-            var defaultColor = GetDefaultTextColor(colors);
-            var bottomCardColor = defaultColor;
-
-            return bottomCardColor;
+            return GetDefaultTextColor(colors);
         }
 
         public SharedColor GetMiddleCardFontColor()

@@ -75,7 +75,7 @@ namespace Dratavo.Media.Alvenix.ViewModels
 			// Each call starts its own task, so quick typing can run queries that overlap; only the
 			// latest call's result is shown, so an older one can't overwrite it.
 			var load = System.Threading.Interlocked.Increment(ref _latestLoad);
-			Task.Run(new Action(() =>
+			Task.Run(() =>
 			{
 				try
 				{
@@ -93,7 +93,7 @@ namespace Dratavo.Media.Alvenix.ViewModels
 					// On failure the previous Players list stays in place.
 					Logger.Error("DatabaseViewController => Failed to query listings from local database.", e);
 				}
-			}));
+			});
 		}
 
 		/// <summary>

@@ -155,7 +155,6 @@ namespace Dratavo.Media.Alvenix.ViewModels
                                   try
                                   {
                                       SquadResponse results = null;
-                                      bool hasResults = false;
                                       List<SquadResponse.SquadData> finalResults = null;
 
                                       switch (Mode)
