@@ -958,29 +958,29 @@ namespace Dratavo.Media.Alvenix.Models
         public Dictionary<string, string> GetServerSaveParameters()
         {
             // Dictionary.Add throws on a duplicate key, so every key added below must be distinct.
-            var jsonizer = new Dictionary<string, string>();
-            jsonizer.Add("notify", string.Empty);
-            jsonizer.Add("year", "17");
-            jsonizer.Add("name", Name);
-            jsonizer.Add("description", Name);
-            jsonizer.Add("formation", FormationName);
-            jsonizer.Add("chemistry", Chemistry.ToString());
+            var parameters = new Dictionary<string, string>();
+            parameters.Add("notify", string.Empty);
+            parameters.Add("year", "17");
+            parameters.Add("name", Name);
+            parameters.Add("description", Name);
+            parameters.Add("formation", FormationName);
+            parameters.Add("chemistry", Chemistry.ToString());
             // A null section is sent as empty. Name, formation and cover image are passed through
             // as they are.
-            jsonizer.Add("section", Section ?? string.Empty);
-            jsonizer.Add("squad_type", "0");
-            jsonizer.Add("cover_image", CoverImageUrl);
-            jsonizer.Add("custom_data", string.Empty);
-            jsonizer.Add("position_change_count", string.Empty);
-            jsonizer.Add("manager_id", string.Empty);
-            jsonizer.Add("manager_type", string.Empty);
-            jsonizer.Add("manager_league_id", string.Empty);
-            jsonizer.Add("manager_league_type", string.Empty);
-            jsonizer.Add("manager_nation_id", string.Empty);
-            jsonizer.Add("manager.nation_type", string.Empty);
-            jsonizer.Add("pc_auction_average", "0");
-            jsonizer.Add("ps_auction_average", "0");
-            jsonizer.Add("xb_auction_average", "0");
+            parameters.Add("section", Section ?? string.Empty);
+            parameters.Add("squad_type", "0");
+            parameters.Add("cover_image", CoverImageUrl);
+            parameters.Add("custom_data", string.Empty);
+            parameters.Add("position_change_count", string.Empty);
+            parameters.Add("manager_id", string.Empty);
+            parameters.Add("manager_type", string.Empty);
+            parameters.Add("manager_league_id", string.Empty);
+            parameters.Add("manager_league_type", string.Empty);
+            parameters.Add("manager_nation_id", string.Empty);
+            parameters.Add("manager.nation_type", string.Empty);
+            parameters.Add("pc_auction_average", "0");
+            parameters.Add("ps_auction_average", "0");
+            parameters.Add("xb_auction_average", "0");
 
             for (int i = 0; i < Field.Length; i++)
             {
@@ -1009,12 +1009,12 @@ namespace Dratavo.Media.Alvenix.Models
                     chemistry = field_player.Chemistry.ToString();
                 }
 
-                jsonizer.Add(string.Format("field_{0}_id", index), id);
-                jsonizer.Add(string.Format("field_{0}_type", index), type);
-                jsonizer.Add(string.Format("field_{0}_loyalty", index), loyalty);
-                jsonizer.Add(string.Format("field_{0}_position", index), position);
-                jsonizer.Add(string.Format("field_{0}_chemistry", index), chemistry);
-                jsonizer.Add(string.Format("field_{0}_chemistry_style", index), chemistry_style);
+                parameters.Add(string.Format("field_{0}_id", index), id);
+                parameters.Add(string.Format("field_{0}_type", index), type);
+                parameters.Add(string.Format("field_{0}_loyalty", index), loyalty);
+                parameters.Add(string.Format("field_{0}_position", index), position);
+                parameters.Add(string.Format("field_{0}_chemistry", index), chemistry);
+                parameters.Add(string.Format("field_{0}_chemistry_style", index), chemistry_style);
             }
 
             for (int i = 0; i < Bench.Length; i++)
@@ -1032,8 +1032,8 @@ namespace Dratavo.Media.Alvenix.Models
                     type = "539";
                 }
 
-                jsonizer.Add(string.Format("bench_{0}_id", index), id);
-                jsonizer.Add(string.Format("bench_{0}_type", index), type);
+                parameters.Add(string.Format("bench_{0}_id", index), id);
+                parameters.Add(string.Format("bench_{0}_type", index), type);
             }
 
             for (int i = 0; i < Reserve.Length; i++)
@@ -1051,11 +1051,11 @@ namespace Dratavo.Media.Alvenix.Models
                     type = "539";
                 }
 
-                jsonizer.Add(string.Format("reserve_{0}_id", index), id);
-                jsonizer.Add(string.Format("reserve_{0}_type", index), type);
+                parameters.Add(string.Format("reserve_{0}_id", index), id);
+                parameters.Add(string.Format("reserve_{0}_type", index), type);
             }
 
-            return jsonizer;
+            return parameters;
         }
 
         /// <summary>
