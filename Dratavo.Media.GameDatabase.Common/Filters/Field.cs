@@ -71,10 +71,10 @@ namespace Dratavo.Media.GameDatabase.Common.Filters
 
 			foreach (var option in options)
 			{
-				var restaint = GetFieldRestraint(columnName, fieldType) as EqualRestraint<string>;
-				restaint.RestraintValue = option;
+				var restraint = GetFieldRestraint(columnName, fieldType) as EqualRestraint<string>;
+				restraint.RestraintValue = option;
 
-				Options.Add(new ComplexOption(option, restaint));
+				Options.Add(new ComplexOption(option, restraint));
 			}
 		}
 

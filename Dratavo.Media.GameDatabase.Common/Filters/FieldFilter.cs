@@ -35,13 +35,13 @@ namespace Dratavo.Media.GameDatabase.Common.Filters
 			Restraints = new List<IFieldRestraint>();
 		}
 
-		public FieldFilter(string table, List<ForeignKey> foriegnKeys, string[] titleColumnNames, string[] columnNames,
+		public FieldFilter(string table, List<ForeignKey> foreignKeys, string[] titleColumnNames, string[] columnNames,
 			string[] colorColumnNames, string[] imageColumnNames, List<IDatabaseColorMap> colorMaps)
 		{
 			Groups = new List<FieldGroup>();
 
 			Table = table;
-			ForeignKeys = foriegnKeys;
+			ForeignKeys = foreignKeys;
 			TitleColumnNames = new List<string>(titleColumnNames);
 			ColumnsColumnNames = new List<string>(columnNames);
 			ColorsColumnNames = new List<string>(colorColumnNames);
