@@ -131,39 +131,39 @@ namespace Dratavo.Media.GameDatabase.Common
 					updateTiming.Add("Start Version", currentDatabaseVersion);
 
 					// Get the data for the update.
-					var webRequestTimer = Stopwatch.StartNew();
+					var phaseTimer = Stopwatch.StartNew();
 					var webRequestTask = WebRequestHelper.GetAsync(string.Format(configuration.DatabaseDownloadUrl, currentDatabaseVersion), queryParams);
 					webRequestResponse = webRequestTask.Result;
-					webRequestTimer.Stop();
-					Logger.Info(string.Format("DatabaseUtils => UpdateDatabase() took {0}ms to perform web request.", webRequestTimer.ElapsedMilliseconds));
-					updateTiming.Add("Web Request Time (ms)", webRequestTimer.ElapsedMilliseconds);
+					phaseTimer.Stop();
+					Logger.Info(string.Format("DatabaseUtils => UpdateDatabase() took {0}ms to perform web request.", phaseTimer.ElapsedMilliseconds));
+					updateTiming.Add("Web Request Time (ms)", phaseTimer.ElapsedMilliseconds);
 					// The same stopwatch is reused for each phase; Restart zeroes it so each
 					// logged time covers one phase only.
-					webRequestTimer.Restart();
+					phaseTimer.Restart();
 
 					// Deserialize the update data.
 					var database = DatabaseImporter.DataParser.GetDatabase(webRequestResponse);
-					webRequestTimer.Stop();
-					Logger.Info(string.Format("DatabaseUtils => UpdateDatabase() took {0}ms to perform deserialization of web request data.", webRequestTimer.ElapsedMilliseconds));
-					updateTiming.Add("Deserialization Time (ms)", webRequestTimer.ElapsedMilliseconds);
+					phaseTimer.Stop();
+					Logger.Info(string.Format("DatabaseUtils => UpdateDatabase() took {0}ms to perform deserialization of web request data.", phaseTimer.ElapsedMilliseconds));
+					updateTiming.Add("Deserialization Time (ms)", phaseTimer.ElapsedMilliseconds);
 
 					// Get a database connection.
 					var connection = GetConnection(configuration.DatabaseName);
 
 					// Create a dependency tree and parse the data.
-					webRequestTimer.Restart();
+					phaseTimer.Restart();
 					var tree = DatabaseImporter.DependencyTree.Parse(database.Schema);
-					webRequestTimer.Stop();
-					Logger.Info(string.Format("DatabaseUtils => UpdateDatabase() took {0}ms to create DependencyTree.", webRequestTimer.ElapsedMilliseconds));
-					updateTiming.Add("Dependency Tree Construction Time (ms)", webRequestTimer.ElapsedMilliseconds);
-					webRequestTimer.Restart();
+					phaseTimer.Stop();
+					Logger.Info(string.Format("DatabaseUtils => UpdateDatabase() took {0}ms to create DependencyTree.", phaseTimer.ElapsedMilliseconds));
+					updateTiming.Add("Dependency Tree Construction Time (ms)", phaseTimer.ElapsedMilliseconds);
+					phaseTimer.Restart();
 
 					// Progress is forwarded to the current ProgressUpdated handlers during the row
 					// import.
 					retResponse.Success = DataParser.Parse(connection, database, tree, ProgressUpdated);
-					webRequestTimer.Stop();
-					Logger.Info(string.Format("DatabaseUtils => UpdateDatabase() took {0}ms to parse data.", webRequestTimer.ElapsedMilliseconds));
-					updateTiming.Add("SQL Upsertion Time (ms)", webRequestTimer.ElapsedMilliseconds);
+					phaseTimer.Stop();
+					Logger.Info(string.Format("DatabaseUtils => UpdateDatabase() took {0}ms to parse data.", phaseTimer.ElapsedMilliseconds));
+					updateTiming.Add("SQL Upsertion Time (ms)", phaseTimer.ElapsedMilliseconds);
 
 					// The new version comes from the downloaded payload, not from the check
 					// response.
