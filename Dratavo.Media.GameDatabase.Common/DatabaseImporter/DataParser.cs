@@ -48,7 +48,7 @@ namespace Dratavo.Media.GameDatabase.Common.DatabaseImporter
 					if (updateProgress != null)
 					{
 						currentProgress += table.Data.Count;
-						updateProgress((float)currentProgress / (float)maxProgress);
+						updateProgress((float)currentProgress / maxProgress);
 					}
 					// Removing the processed table leaves only tables outside the dependency tree
 					// for the loop below.

@@ -31,7 +31,7 @@ namespace Dratavo.Media.GameDatabase.Common.DatabaseImporter
 
 				// Drops in reverse dependency order so dependent tables are removed before the
 				// tables they depend on.
-				for (int i = (tree.GetDependencies().Count() - 1); i >= 0; i--)
+				for (int i = tree.GetDependencies().Count - 1; i >= 0; i--)
 				{
 					connection.Execute(string.Format("DROP TABLE IF EXISTS {0};", QuoteIdentifier(tree.GetDependencies()[i].TableName)));
 				}

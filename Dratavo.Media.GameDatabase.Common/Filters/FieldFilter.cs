@@ -100,9 +100,9 @@ namespace Dratavo.Media.GameDatabase.Common.Filters
 				columns.Add(Table + ".ID");
 
 				AddColumnStrings(ref columns, TitleColumnNames, "title");
-				AddColumnStrings(ref columns, (ColumnsColumnNames), "column");
-				AddColumnStrings(ref columns, (ColorsColumnNames), "color");
-				AddColumnStrings(ref columns, (ImageColumnNames), "image");
+				AddColumnStrings(ref columns, ColumnsColumnNames, "column");
+				AddColumnStrings(ref columns, ColorsColumnNames, "color");
+				AddColumnStrings(ref columns, ImageColumnNames, "image");
 
 				return string.Join(",", columns);
 			}
