@@ -33,7 +33,7 @@ namespace Dratavo.Media.GameDatabase.Common.DatabaseImporter
 				for (int i = 0; i < tables.Count; i++)
 				{
 					var node = tables[i];
-					TableData table = db.Data.FirstOrDefault(arg => arg.TableName == node.TableName);
+					TableData table = db.Data.FirstOrDefault(data => data.TableName == node.TableName);
 
 					if (table == null)
 					{

@@ -85,11 +85,11 @@ namespace Dratavo.Media.GameDatabase.Common.DatabaseImporter
 			var nodes = new List<DependencyTreeNode>();
 
 			var rootNodes = new List<DependencyTreeNode>();
-			foreach (var val in _nodes.Values)
+			foreach (var node in _nodes.Values)
 			{
-				if (val.Parents.Count == 0)
+				if (node.Parents.Count == 0)
 				{
-					rootNodes.Add(val);
+					rootNodes.Add(node);
 				}
 			}
 
