@@ -66,7 +66,7 @@ namespace Dratavo.Media.Alvenix.Android.Adapters
                 _squadBuilderView.Squad = new Squad();
                 _onItemSelected = onItemSelected;
                 _squadBuilderView.SetBackgroundColor(Color.White);
-                _squadBuilderView.Click += _view_Click;
+                _squadBuilderView.Click += _squadBuilderView_Click;
                 _squadBuilderView.DrawLines = false;
                 _squadBuilderView.DrawDots = true;
             }
@@ -91,7 +91,7 @@ namespace Dratavo.Media.Alvenix.Android.Adapters
             /// Passes the holder's formation at the time of the tap, so a recycled holder reports
             /// the formation it currently shows.
             /// </summary>
-            void _view_Click(object sender, EventArgs e)
+            void _squadBuilderView_Click(object sender, EventArgs e)
             {
                 if (_onItemSelected != null) {
                     _onItemSelected(Formation);

@@ -14,7 +14,7 @@ namespace Dratavo.Media.Alvenix.Android.Views
     /// </summary>
     public class LargeCardViewHolder
     {
-        private readonly PercentRelativeLayout View;
+        private readonly PercentRelativeLayout _frontLayout;
         public readonly ImageView Background;
         public readonly ImageView Avatar;
         public readonly ImageView ClubImage;
@@ -41,7 +41,7 @@ namespace Dratavo.Media.Alvenix.Android.Views
         {
             // Finds the front_layout container, which no other member in this class uses after
             // this point.
-            View = view.FindViewById<PercentRelativeLayout>(Resource.Id.front_layout);
+            _frontLayout = view.FindViewById<PercentRelativeLayout>(Resource.Id.front_layout);
             Background = view.FindViewById<ImageView>(Resource.Id.card_background);
             Avatar = view.FindViewById<ImageView>(Resource.Id.card_avatar);
             ClubImage = view.FindViewById<ImageView>(Resource.Id.card_club);

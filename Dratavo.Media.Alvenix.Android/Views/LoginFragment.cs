@@ -71,9 +71,9 @@ namespace Dratavo.Media.Alvenix.Android.Views {
             signupButton.MovementMethod = null;
             signupButton.Click += (sender, e) => _viewModel.Register();
 
-            var createButton = view.FindViewById<Button>(Resource.Id.reset_password_button);
-            createButton.MovementMethod = null;
-            createButton.Click += (sender, e) => _viewModel.ResetPassword();
+            var resetPasswordButton = view.FindViewById<Button>(Resource.Id.reset_password_button);
+            resetPasswordButton.MovementMethod = null;
+            resetPasswordButton.Click += (sender, e) => _viewModel.ResetPassword();
 
             return view;
         }

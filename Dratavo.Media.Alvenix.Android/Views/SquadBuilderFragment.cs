@@ -125,13 +125,13 @@ namespace Dratavo.Media.Alvenix.Android.Views
 
             // A separate off-screen card (at -1000, -1000) is used only to draw the drag shadow,
             // so the shadow can be bound without changing the card on the pitch.
-            var viewHolder = (RelativeLayout) inflater.Inflate(Resource.Layout.MiniCardPartialView, view, false);
-            viewHolder.SetX(-1000);
-            viewHolder.SetY(-1000);
-            _cardDragShadowViewHolder = new CardViewHolder(viewHolder);
+            var dragShadowView = (RelativeLayout) inflater.Inflate(Resource.Layout.MiniCardPartialView, view, false);
+            dragShadowView.SetX(-1000);
+            dragShadowView.SetY(-1000);
+            _cardDragShadowViewHolder = new CardViewHolder(dragShadowView);
             _cardDragShadowViewHolder.PedestalImage.Visibility = ViewStates.Invisible;
             _cardDragShadowViewHolder.PedestalPositionTextView.Visibility = ViewStates.Invisible;
-            view.AddView(viewHolder);
+            view.AddView(dragShadowView);
             return view;
         }
 
