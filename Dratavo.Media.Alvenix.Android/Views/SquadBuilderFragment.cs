@@ -30,7 +30,7 @@ namespace Dratavo.Media.Alvenix.Android.Views
         /// </summary>
         private const int EPSILON_DP = 25;
 
-        private float EPSILON_PX;
+        private float _epsilonPx;
 
         private Button _formationButton;
         private Button _benchButton;
@@ -55,8 +55,8 @@ namespace Dratavo.Media.Alvenix.Android.Views
 
         private float dX;
         private float dY;
-        private float _x;
-        private float _y;
+        private float _touchDownX;
+        private float _touchDownY;
 
         public SquadBuilderFragment() : base() { }
 
@@ -86,7 +86,7 @@ namespace Dratavo.Media.Alvenix.Android.Views
         {
             // Worked example: 25 dp at density 2.0 gives 50 px, so a finger has to move 50 px on
             // either axis before a drag starts.
-            EPSILON_PX = ContextExtensions.ConvertDpToPixel(this.Context, EPSILON_DP);
+            _epsilonPx = ContextExtensions.ConvertDpToPixel(this.Context, EPSILON_DP);
             var view = (RelativeLayout) inflater.Inflate(Resource.Layout.SquadBuilderPartialView, container, false);
 
             view.FindViewById<ImageView>(Resource.Id.fieldImage).FitNoFade(Resource.Drawable.squadbuilder_field);
@@ -313,16 +313,16 @@ namespace Dratavo.Media.Alvenix.Android.Views
             {
                 case MotionEventActions.Down:
 
-                    _x = e.RawX;
-                    _y = e.RawY;
+                    _touchDownX = e.RawX;
+                    _touchDownY = e.RawY;
 
                     return true;
 
                 case MotionEventActions.Up:
 
-                    // It only counts as a tap when the finger stayed inside EPSILON_PX on both
+                    // It only counts as a tap when the finger stayed inside _epsilonPx on both
                     // axes since Down.
-                    if (Math.Abs(_x - e.RawX) < EPSILON_PX && Math.Abs(_y - e.RawY) < EPSILON_PX)
+                    if (Math.Abs(_touchDownX - e.RawX) < _epsilonPx && Math.Abs(_touchDownY - e.RawY) < _epsilonPx)
                     {
                         _vm.CardClicked((int)v.Tag);
                     }
@@ -333,7 +333,7 @@ namespace Dratavo.Media.Alvenix.Android.Views
 
                     // Moves still inside the threshold fall through and return false, so no drag
                     // starts yet.
-                    if (Math.Abs(_x - e.RawX) < EPSILON_PX && Math.Abs(_y - e.RawY) < EPSILON_PX)
+                    if (Math.Abs(_touchDownX - e.RawX) < _epsilonPx && Math.Abs(_touchDownY - e.RawY) < _epsilonPx)
                     {
                         break;
                     }
