@@ -55,8 +55,7 @@ namespace Dratavo.Media.Alvenix.Android.Adapters
             var itemView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.SquadCoverImageViewHolder, parent, false) as LinearLayout;
             itemView.SetOnClickListener(this);
 
-            var viewHolder = new ImageViewHolder(itemView);
-            return viewHolder;
+            return new ImageViewHolder(itemView);
         }
 
         public event EventHandler<string> ItemSelected;

@@ -216,8 +216,7 @@ namespace Dratavo.Media.Alvenix.Android.Views
             // Keeps child 0 of the container, the fixed header from the layout, and removes only
             // rows added earlier. The container must start with at least that one child.
             _alvenixRatingContainer.RemoveViews(1, _alvenixRatingContainer.ChildCount - 1);
-            var stats = _viewModel.Stats;
-            LoadStats(stats, _alvenixRatingContainer, Resource.Layout.list_item_white);
+            LoadStats(_viewModel.Stats, _alvenixRatingContainer, Resource.Layout.list_item_white);
         }
 
         private void LoadVoteButtons()
@@ -360,8 +359,7 @@ namespace Dratavo.Media.Alvenix.Android.Views
         private void LoadTraits()
         {
             _traitsContainer.RemoveAllViews();
-            var traits = _viewModel.Traits;
-            LoadStats(traits, _traitsContainer, Resource.Layout.list_item_trait);
+            LoadStats(_viewModel.Traits, _traitsContainer, Resource.Layout.list_item_trait);
         }
     }
 }

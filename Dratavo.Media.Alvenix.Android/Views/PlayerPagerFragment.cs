@@ -145,8 +145,7 @@ namespace Dratavo.Media.Alvenix.Android.Views
             // Cleared first so a newly loaded player does not append to the previous player's
             // versions.
             _headerRevisionsContainer.RemoveAllViews();
-            var items = ViewModel.OtherVersionItems;
-            foreach (var otherVersionItem in items)
+            foreach (var otherVersionItem in ViewModel.OtherVersionItems)
             {
                 var startColor = otherVersionItem.GradientStartColor.ToAndroid();
                 var endColor = otherVersionItem.GradientEndColor.ToAndroid();
@@ -155,7 +154,7 @@ namespace Dratavo.Media.Alvenix.Android.Views
                 gradient.SetCornerRadius(5);
 
                 var textView = (TextView) LayoutInflater.From(Activity).Inflate(Resource.Layout.view_player_card_revision,
-                    (ViewGroup) _headerRevisionsContainer, false);
+                    _headerRevisionsContainer, false);
                 textView.Text = otherVersionItem.Rating;
                 textView.Background = gradient;
                 textView.Click += (sender, e) =>

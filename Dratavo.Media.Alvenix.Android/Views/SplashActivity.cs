@@ -82,8 +82,7 @@ namespace Dratavo.Media.Alvenix.Android.Views
                 {
                     // Progress is scaled by 1000, so a value of 0.42 gives 420; this assumes the
                     // bar's maximum is 1000.
-                    var progress = (int)(_viewModel.Progress * 1000);
-                    _progressBar.Progress = progress;
+                    _progressBar.Progress = (int)(_viewModel.Progress * 1000);
                 }
                 else if (e.PropertyName == nameof(_viewModel.IsProgressVisible))
                 {

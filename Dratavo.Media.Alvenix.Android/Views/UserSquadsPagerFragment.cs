@@ -68,8 +68,7 @@ namespace Dratavo.Media.Alvenix.Android.Views
 		protected override TextView GetTitleView()
 		{
 			// The layout's root must be a TextView, or this cast throws.
-			var view = LayoutInflater.From(Activity).Inflate(Resource.Layout.fragment_chem_styles_pager_title, null, false);
-			return (TextView)view;
+			return (TextView)LayoutInflater.From(Activity).Inflate(Resource.Layout.fragment_chem_styles_pager_title, null, false);
 		}
 
 		#endregion
