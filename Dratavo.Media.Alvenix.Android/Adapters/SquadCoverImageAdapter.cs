@@ -26,9 +26,9 @@ namespace Dratavo.Media.Alvenix.Android.Adapters
         {
             // Distinct only applies within each group, so a URL shared between groups would still
             // appear twice in the list.
-            this._imageUrls.AddRange(players.Select(fp => fp.Player.PortraitUrl).Distinct().ToList());
-            this._imageUrls.AddRange(players.Select(fp => fp.Player.Club.IconUrl).Distinct().ToList());
-            this._imageUrls.AddRange(players.Select(fp => fp.Player.Nation.IconUrl).Distinct().ToList());
+            this._imageUrls.AddRange(players.Select(fieldPlayer => fieldPlayer.Player.PortraitUrl).Distinct().ToList());
+            this._imageUrls.AddRange(players.Select(fieldPlayer => fieldPlayer.Player.Club.IconUrl).Distinct().ToList());
+            this._imageUrls.AddRange(players.Select(fieldPlayer => fieldPlayer.Player.Nation.IconUrl).Distinct().ToList());
         }
 
         public override int ItemCount
