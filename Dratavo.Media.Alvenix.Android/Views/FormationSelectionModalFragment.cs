@@ -25,7 +25,7 @@ namespace Dratavo.Media.Alvenix.Android.Views
         /// Only the view model id goes into the arguments bundle, so the fragment can fetch the
         /// same instance again in OnCreate.
         /// </summary>
-        new public static FormationSelectionModalFragment NewInstance(int vmId)
+        public static FormationSelectionModalFragment NewInstance(int vmId)
         {
             FormationSelectionModalFragment fragment = new FormationSelectionModalFragment();
             global::Android.OS.Bundle args = new global::Android.OS.Bundle();

@@ -32,7 +32,7 @@ namespace Dratavo.Media.Alvenix.Android.Views
 
         public SaveSquadModalFragment() : base() { }
 
-        new public static SaveSquadModalFragment NewInstance(SquadBuilderViewModel vm)
+        public static SaveSquadModalFragment NewInstance(SquadBuilderViewModel vm)
         {
             var fragment = new SaveSquadModalFragment();
             var args = new global::Android.OS.Bundle();

@@ -60,7 +60,7 @@ namespace Dratavo.Media.Alvenix.Android.Views
 
         public SquadBuilderFragment() : base() { }
 
-        new public static SquadBuilderFragment NewInstance(int vmId)
+        public static SquadBuilderFragment NewInstance(int vmId)
         {
             SquadBuilderFragment fragment = new SquadBuilderFragment();
             global::Android.OS.Bundle args = new global::Android.OS.Bundle();
